@@ -1,0 +1,51 @@
+using Fenrinex.NativePlugins;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Fenrinex.NativePlugins.Test
+{
+    public class Test_Global_LoadCustomAchievement : MonoBehaviour
+    {
+        [SerializeField]
+        private Button showCustomAchievementBtn;
+
+        [SerializeField]
+        private GameObject achievement;
+
+        [SerializeField]
+        private GameObject content;
+
+        [SerializeField]
+        private Transform achievementPrefab;
+
+        private void OnEnable()
+        {
+            // The achievement panel stays hidden until a load has finished and its rows exist.
+            achievement.SetActive(false);
+
+            showCustomAchievementBtn.onClick.RemoveAllListeners();
+            showCustomAchievementBtn.onClick.AddListener(() => {
+                showCustomAchievementBtn.interactable = false;
+                FenrinexPlugins.social.googleOrApple.LoadAchievementsForCustomUI((AchievementData[] acData) =>
+                {
+                    // Every load appends new rows under content without removing old ones, so
+                    // clicking again duplicates the list.
+                    for (int index = 0; index < acData.Length; index++)
+                    {
+                        AchievementData tempAch = acData[index];
+                        Transform temp = Instantiate(achievementPrefab, achievementPrefab.position, achievementPrefab.rotation);
+                        temp.gameObject.name = "ach_" + index;
+                        temp.GetComponent<Test_Global_AchievementView>().Set(tempAch);
+                        // Passing true keeps the prefab's world position rather than its local
+                        // layout.
+                        temp.SetParent(content.transform, true);
+                    }
+                    // On an empty array the loop adds nothing but the button and panel are still
+                    // restored.
+                    showCustomAchievementBtn.interactable = true;
+                    achievement.SetActive(true);
+                });
+            });
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using Fenrinex.NativePlugins;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Fenrinex.NativePlugins.Test
+{
+    public class Test_Global_LoadCustomLeaderboard : MonoBehaviour
+    {
+        [SerializeField]
+        private Button showCustomLeaderboardBtn;
+
+        [SerializeField]
+        private GameObject leaderboard;
+
+        [SerializeField]
+        private GameObject content;
+
+        [SerializeField]
+        private Transform leaderIDprefab;
+
+        private void OnEnable()
+        {
+            // The leaderboard panel stays hidden until rows have been built from a finished load.
+            leaderboard.SetActive(false);
+            showCustomLeaderboardBtn.onClick.RemoveAllListeners();
+            showCustomLeaderboardBtn.onClick.AddListener(() => {
+                showCustomLeaderboardBtn.interactable = false;
+                FenrinexPlugins.social.googleOrApple.LoadGlobalLeaderboardForCustomUI("LEADERBOARD_ID_PLACEHOLDER", (LeaderboardData ldData) =>
+                {
+                    // On either early return the button stays disabled and the panel hidden, so
+                    // the screen needs re-enabling before another try.
+                    if (ldData == null) {
+                        Debug.Log("'ldData' is null. This means callback says that the leaderboard data is null.");
+                        return;
+                    }
+                    else if (ldData.allUsersSorted == null)
+                    {
+                        Debug.Log("this should never be. fix this error. UnHandled case");
+                        return;
+                    }
+                    else {
+                        Debug.Log("we got data from callback, lets process the leaderboard and show it to UI.");
+                    }
+                    // Rows are added in array order, which the field name gives as already sorted,
+                    // and they append to any rows from earlier loads.
+                    for (int index = 0; index < ldData.allUsersSorted.Length; index++)
+                    {
+                        LeaderboardUser tempLD = ldData.allUsersSorted[index];
+                        Transform temp = Instantiate(leaderIDprefab, leaderIDprefab.position, leaderIDprefab.rotation);
+                        // Rows are named by rank, so equal ranks give duplicate object names.
+                        temp.gameObject.name = tempLD.userRank + "";
+                        temp.GetComponent<Test_Global_LeaderboardView>().Set(tempLD.usrid, tempLD.userRank + "", tempLD.userImage, tempLD.userName, tempLD.userFormattedScore);
+                        // Passing true keeps world position, so the rows take the prefab's
+                        // placement, not the content's local layout.
+                        temp.SetParent(content.transform, true);
+                    }
+                    showCustomLeaderboardBtn.interactable = true;
+                    leaderboard.SetActive(true);
+                });
+            });
+        }
+    }
+}
