@@ -8,7 +8,6 @@ using Fenrinex.NativePlugins;
 using Fenrinex.Utility;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Default;
 
 namespace Fenrinex.IAP
 {
@@ -110,6 +109,7 @@ namespace Fenrinex.IAP
 
         void Update()
         {
+            CheckPlayerLocalization();
         }
 
         private void CheckPlayerLocalization()

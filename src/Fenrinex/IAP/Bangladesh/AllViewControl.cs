@@ -84,7 +84,7 @@ namespace Fenrinex.IAP.Bangladesh
                 {
                     OpenView(ViewType.PurchaseView_GP);
                 }
-                else if(BangladeshIAPSystem.CurrentlySelectedPaymentSystem == IAPSystemType.Robi)
+                else if(BangladeshIAPSystem.CurrentlySelectedPaymentSystem == IAPSystemType.ROBI)
                 {
                     OpenView(ViewType.PhoneNumInputView_Robi);
                 }

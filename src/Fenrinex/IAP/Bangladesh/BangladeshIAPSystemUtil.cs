@@ -75,22 +75,22 @@ namespace Fenrinex.IAP.Bangladesh
             if (productID == "heart_10_prod")
             {
                 // Whether the count is shown as gems or hearts depends on the product's origin,
-                // not on the ID, and any origin other than Category_Gems reads as hearts.
-                if (InAppPurchaseSystem.CurrentlySelectedProductsOrigin == InAppPurchaseProductsOrigin.Category_Gems)
+                // not on the ID, and any origin other than FromShop reads as hearts.
+                if (InAppPurchaseSystem.CurrentlySelectedProductsOrigin == IAPOrigin.FromShop)
                     return "10 gems.";
                 else
                     return "10 hearts.";
             }
             else if (productID == "heart_25_prod")
             {
-                if (InAppPurchaseSystem.CurrentlySelectedProductsOrigin == InAppPurchaseProductsOrigin.Category_Gems)
+                if (InAppPurchaseSystem.CurrentlySelectedProductsOrigin == IAPOrigin.FromShop)
                     return "25 gems.";
                 else
                     return "25 hearts.";
             }
             else
             {
-                if (InAppPurchaseSystem.CurrentlySelectedProductsOrigin == InAppPurchaseProductsOrigin.Category_Gems)
+                if (InAppPurchaseSystem.CurrentlySelectedProductsOrigin == IAPOrigin.FromShop)
                     return "60 gems.";
                 else
                     return "60 hearts.";

@@ -5,11 +5,9 @@ namespace Fenrinex.IAP.Bangladesh
 
     using Robi;
     using GP;
-    using Fenrinex.IAP.BlockPopups;
     using Fenrinex.IAP.Notifications;
     using Fenrinex.IAP.Bangladesh.Bkash;
     using Fenrinex.IAP.Bangladesh.ServerConnection;
-    using Fenrinex.IAP.Bangladesh.Google_Analytics;
     using Fenrinex.IAP.Bangladesh.TransactionManagement;
 
     /// <summary>

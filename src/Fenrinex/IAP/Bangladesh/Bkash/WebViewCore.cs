@@ -40,7 +40,7 @@ namespace Fenrinex.IAP.Bangladesh.Bkash
         /// Any page whose URL contains this string ends the web session and starts the server
         /// check.
         /// </summary>
-        private const string terminalUrl = "http://203.0.113.10/wreckingmad/bkash/ghooriConfirmation";
+        private static string terminalUrl => GlobalSettings.PurchaseServerUrl + "/wreckingmad/bkash/ghooriConfirmation";
 
         private Action<bool> bkashPurchaseCallback;
 

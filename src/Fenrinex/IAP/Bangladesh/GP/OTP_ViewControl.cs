@@ -92,7 +92,7 @@ namespace Fenrinex.IAP.Bangladesh.GP
                         {
                             PurchaseServer.SendOTPAndtryPurchase(otpPIN, (purchaseResult, transaction) =>
                             {
-                                if (purchaseResult == GPPurchaseCode.PurchaseSuccess)
+                                if (purchaseResult == GPPurchaseCode.GP_Success)
                                 {
                                     // This state is set on the transaction the server returned,
                                     // not through SetCurrentTransactionState as the bKash path

@@ -35,7 +35,7 @@ namespace Fenrinex.IAP.Bangladesh.Robi
                         PurchaseServer.TryPurchaseWithRobi((purchaseResult, transaction) =>
                         {
                             loader.SetActiveIAP(false);
-                            if (purchaseResult == RobiPurchaseCode.RobiPurchaseSuccess)
+                            if (purchaseResult == RobiPurchaseCode.ROBI_Success)
                             {
                                 // Marked consumed locally before the server acknowledges it, so a
                                 // failed confirmation leaves the transaction in the Consumed

@@ -49,7 +49,7 @@ namespace Fenrinex.IAP.Bangladesh.ServerConnection
             instance.transactionID = t_id;
             string email = "payments@studio.example";
 
-            string url = "http://203.0.113.10/wreckingmad/bkash/ghoori.php?func=RequestPurchase&phoneNumber=" + phoneNum +
+            string url = GlobalSettings.PurchaseServerUrl + "/wreckingmad/bkash/ghoori.php?func=RequestPurchase&phoneNumber=" + phoneNum +
                                                                                                         "&productID=" + (int)selected +
                                                                                                         "&transactionID=" + instance.transactionID +
                                                                                                         "&email=" + email;
@@ -75,7 +75,7 @@ namespace Fenrinex.IAP.Bangladesh.ServerConnection
 
         internal static void BkashCheckPurchaseFromWebview(Action<bool> OnComplete)
         {
-            string url = "http://203.0.113.10/wreckingmad/bkash/ghoori.php?func=PaymentStatus" +
+            string url = GlobalSettings.PurchaseServerUrl + "/wreckingmad/bkash/ghoori.php?func=PaymentStatus" +
                                     "&transactionID=" + instance.bkashTransactionIDfromServer + 
                                     "&paymentID=" + instance.bkashPaymentID;
 
@@ -103,7 +103,7 @@ namespace Fenrinex.IAP.Bangladesh.ServerConnection
         {
             string phoneNum = mobNum;
 
-            string url = "http://203.0.113.10/wreckingmad/robi/robi.php?func=CheckRegistration" + 
+            string url = GlobalSettings.PurchaseServerUrl + "/wreckingmad/robi/robi.php?func=CheckRegistration" + 
                             "&phoneNumber=" + phoneNum;
             instance.phoneNo = phoneNum;
             Debug.Log("phone num send url: " + url);
@@ -140,7 +140,7 @@ namespace Fenrinex.IAP.Bangladesh.ServerConnection
             instance.selectedProduct = selected;
             string t_id = DateTime.Now.Ticks + string.Empty + (int)selected + SystemInfo.deviceUniqueIdentifier;
             instance.transactionID = t_id;
-            string url = "http://203.0.113.10/wreckingmad/robi/robi.php?func=Purchase" + 
+            string url = GlobalSettings.PurchaseServerUrl + "/wreckingmad/robi/robi.php?func=Purchase" + 
                                                                         "&phoneNumber=" + instance.phoneNo +
                                                                         "&productID=" + (int)selected +
                                                                         "&transactionID=" + t_id;
@@ -181,7 +181,7 @@ namespace Fenrinex.IAP.Bangladesh.ServerConnection
         internal static void SendPhoneNumberForOTP(string phoneNum, Action<bool> OnComplete)
         {
             Products selected = BangladeshIAPSystemUtil.GetProductForID(BangladeshIAPSystem.CurrentlySelectedProductID);
-            string url = "http://203.0.113.10/wreckingmad/gp/gp.php?func=GetToken&phone=" + phoneNum 
+            string url = GlobalSettings.PurchaseServerUrl + "/wreckingmad/gp/gp.php?func=GetToken&phone=" + phoneNum 
                                                                         + "&productID=" + (int)selected;
             instance.phoneNo = phoneNum;
             instance.selectedProduct = selected;
@@ -197,7 +197,7 @@ namespace Fenrinex.IAP.Bangladesh.ServerConnection
 
         internal static void SendOTPAndtryPurchase(string OTP_PIN, Action<GPPurchaseCode, Transaction> OnComplete)
         {
-            string url = "http://203.0.113.10/wreckingmad/gp/gp.php?func=Purchase" +
+            string url = GlobalSettings.PurchaseServerUrl + "/wreckingmad/gp/gp.php?func=Purchase" +
                                                         "&phone=" + instance.phoneNo +
                                                         "&transactionPin=" + OTP_PIN +
                                                         "&otpTransID=" + instance.transactionID +
@@ -240,7 +240,7 @@ namespace Fenrinex.IAP.Bangladesh.ServerConnection
 
         internal static void MakePendingPurchase(Transaction transaction, Action<bool> OnComplete)
         {
-            string url =    "http://203.0.113.10/wreckingmad/general/general.php?func=PendingPurchase" +
+            string url =    GlobalSettings.PurchaseServerUrl + "/wreckingmad/general/general.php?func=PendingPurchase" +
                                                                 "&transactionID=" + transaction.TransactionID;
             transaction.State = TransactionState.SentToServer;
             Debug.Log("pending purchase: url: " + url);
@@ -259,7 +259,7 @@ namespace Fenrinex.IAP.Bangladesh.ServerConnection
 
         internal static void SendConsumeConfirmation(Transaction transaction, Action<bool> OnComplete)
         {
-            string url = "http://203.0.113.10/wreckingmad/general/general.php?func=ConfirmPurchase" +
+            string url = GlobalSettings.PurchaseServerUrl + "/wreckingmad/general/general.php?func=ConfirmPurchase" +
                                                                 "&transactionID=" + transaction.TransactionID;
             transaction.State = TransactionState.ConsumeAcknowledgementSentToServer;
             Debug.Log("pending purchase confirmation, hit url: " + url);
