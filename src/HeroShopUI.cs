@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using MEC;
 
 /// <summary>
 /// Hero shop screen; each highlighted hero rewires the select or buy button to act on that profile.

@@ -10,7 +10,7 @@ public class UIHub : MonoBehaviour
 
 	public const float animateTime_Default = 0.4f;
 
-	[SerializeField] private InGameUI gameHUD;
+	[SerializeField] private FlierManager gameHUD;
 	[SerializeField] private MarketUI marketUI;
 	[SerializeField] private GameOverUI gameOverUI;
 	[SerializeField] private FortuneWheelUI fortuneWheelUI;

@@ -1,0 +1,30 @@
+/// <summary>Where the hero is in a run: before kick-off, playing, or dead.</summary>
+public enum HeroState { INITIAL, INGAME, DEAD }
+
+/// <summary>The five heroes of the hero shop, in carousel order; the first is the default hero.</summary>
+public enum MadHeroID { MADMAN, BOXER, NINJA, ROBOT, WITCH }
+
+public enum CharacterType { MADMAN, BOXER, NINJA, ROBOT, WITCH }
+
+public enum GoalID {
+    FIREFLY_COLLECT, FIREFLY_COLLECT_MAGNET,
+    BREAK_ANY, BREAK_SPIKE, BREAK_SPITTER,
+    KILL_ANY, KILL_GUARD, KILL_DOG, KILL_SPIDER, KILL_PORCUPINE, KILL_NURSE,
+    KILL_USING_BOMB, KILL_USING_FIRELANDING, KILL_USING_LIGHTNING, KILL_USING_HAYCART,
+    TRICK_KILL_WHILE_FALLING, TRICK_KILL_FALLING_ENEMY, TRICK_SANDRUN, TRICK_2ENEMY_1BOMB,
+    TRICK_PORCUPINE_FROM_ABOVE, TRICK_SPIKE_FROM_ABOVE, TRICK_HIT_BACK_POISON,
+    COMBO_2X, COMBO_3X,
+    LEVEL_REACH, LEVEL_ALL_ENEMYKILL, LEVEL_NO_ENEMYKILL, LEVEL_ALL_FIREFLY, LEVEL_NO_FIREFLY,
+    USE_SHIELD, USE_BOOT, USE_CASINO, USE_FIREFLY2X_AD, USE_REVIVE,
+    UPGRADE_MAGNET
+}
+
+public enum BlockType { CLAY, SAND, STONE, SPIKE, SPITTER }
+
+public enum EnemyType { GUARD, DOG, SPIDER, PORCUPINE, NURSE }
+
+public enum Dir { LEFT, RIGHT, UP, DOWN }
+
+public enum PowerUpType { MAGNET, SHIELD, HARDBOOT, STONEBREAKER }
+
+public enum HitAudioType { Hit_Block, Hit_Enemy, Hit_Cart }

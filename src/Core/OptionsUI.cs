@@ -1,0 +1,4 @@
+/// <summary>The options screen.</summary>
+public class OptionsUI : GameScreen {
+    public override ScreenType screenType { get { return ScreenType.OPTIONS; } }
+}
