@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>The scenes the example can build, by name.</summary>
+internal static class Scenes
+{
+    internal static readonly Dictionary<string, Action> All = new Dictionary<string, Action>
+    {
+        ["game"] = GameScene.Build,
+        ["intro"] = IntroScene.Build,
+    };
+
+    internal static void Load(string name) => Host.LoadScene(All[name]);
+}

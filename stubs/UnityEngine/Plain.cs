@@ -1,0 +1,92 @@
+// Stand-in for Unity's plain engine types (Unity does not run here): art, animation, particles, physics, camera and
+// timeline types with no behaviour beyond the members the game calls, and WWW, a real HTTP GET limited to this
+// machine (these machines have no network; no run may reach an address that the code names).
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading;
+
+namespace UnityEngine
+{
+    public class Sprite : Object { }
+
+    public class Texture2D : Object
+    {
+        public int width, height;
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class SpriteRenderer : Component { public Color color = Color.white; public Sprite sprite; }
+
+    public class Camera : Behaviour { }
+
+    public class Collider : Component { public bool isTrigger; }
+
+    public class Canvas : Behaviour { }
+
+    public class Animator : Behaviour
+    {
+        public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetTrigger(string name) => parameters[name] = "trigger";
+    }
+
+    public class ParticleSystem : Component
+    {
+        public int plays, emitted;
+        public void Play() => plays++;
+        public void Emit(int count) => emitted += count;
+    }
+
+    public static class RectTransformUtility
+    {
+        public static Rect PixelAdjustRect(RectTransform rectTransform, Canvas canvas) => rectTransform.rect;
+    }
+
+    public class WWW : CustomYieldInstruction
+    {
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        internal static int inFlight;
+        volatile bool done;
+
+        public string url { get; }
+        public string text { get; private set; } = "";
+        public string error { get; private set; }
+        public bool isDone => done;
+        public override bool keepWaiting => !done;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || !uri.IsLoopback)
+            {
+                error = "Cannot resolve destination host";
+                done = true;
+                return;
+            }
+            Interlocked.Increment(ref inFlight);
+            client.GetAsync(uri).ContinueWith(t =>
+            {
+                if (t.IsFaulted || t.IsCanceled) error = t.Exception?.GetBaseException().Message ?? "Request timeout";
+                else
+                {
+                    text = t.Result.Content.ReadAsStringAsync().Result;
+                    if (!t.Result.IsSuccessStatusCode) error = (int)t.Result.StatusCode + " " + t.Result.ReasonPhrase;
+                }
+                Interlocked.Decrement(ref inFlight);
+                done = true;
+            });
+        }
+    }
+}
+
+namespace UnityEngine.Playables
+{
+    public class PlayableDirector : Behaviour
+    {
+        public bool playing;
+        public void Play() { playing = true; Debug.Log("PlayableDirector.Play"); }
+        public void Stop() { playing = false; Debug.Log("PlayableDirector.Stop"); }
+    }
+}
