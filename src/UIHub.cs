@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum MenuState { BLANK, FROZE, MENU };
+public enum MenuState { BLANK, FROZE, MENU, INGAME = BLANK };
 public enum ScreenType { MAIN, MARKET, OPTIONS, FORTUNE, HERO_SHOP, GAME_OVER, IN_GAME };
 
 public class UIHub : MonoBehaviour

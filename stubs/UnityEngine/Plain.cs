@@ -39,6 +39,14 @@ namespace UnityEngine
         public void Emit(int count) => emitted += count;
     }
 
+    public class AudioClip : Object { }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip lastPlayed;
+        public void PlayOneShot(AudioClip clip) => lastPlayed = clip;
+    }
+
     public static class RectTransformUtility
     {
         public static Rect PixelAdjustRect(RectTransform rectTransform, Canvas canvas) => rectTransform.rect;
