@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum MenuState { BLANK, FROZE, MENU };
+public enum MenuState { BLANK, FROZE, MENU, INGAME = BLANK };
 public enum ScreenType { MAIN, MARKET, OPTIONS, FORTUNE, HERO_SHOP, GAME_OVER, IN_GAME };
 
 public class UIHub : MonoBehaviour
@@ -10,7 +10,7 @@ public class UIHub : MonoBehaviour
 
 	public const float animateTime_Default = 0.4f;
 
-	[SerializeField] private InGameUI gameHUD;
+	[SerializeField] private FlierManager gameHUD;
 	[SerializeField] private MarketUI marketUI;
 	[SerializeField] private GameOverUI gameOverUI;
 	[SerializeField] private FortuneWheelUI fortuneWheelUI;
