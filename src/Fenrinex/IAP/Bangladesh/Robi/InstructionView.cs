@@ -104,8 +104,7 @@ namespace Fenrinex.IAP.Bangladesh.Robi
         }
 
         /// <summary>
-        /// A "not registered" answer asks again at once rather than waiting for the timer, so
-        /// requests can chain back to back while the view stays open.
+        /// A "not registered" answer waits for the timer's next check.
         /// </summary>
         private void OnCheck(bool registered)
         {
@@ -113,10 +112,6 @@ namespace Fenrinex.IAP.Bangladesh.Robi
             if (registered)
             {
                 AllViewControl.OpenView(ViewType.PurchasePromptView_Robi);
-            }
-            else
-            {
-                CheckRegistration();
             }
         }
 

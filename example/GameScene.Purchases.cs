@@ -1,0 +1,154 @@
+using System;
+using System.Reflection;
+using Fenrinex.IAP;
+using Fenrinex.IAP.Bangladesh;
+using Fenrinex.IAP.Bangladesh.Bkash;
+using Fenrinex.IAP.Bangladesh.GP;
+using Fenrinex.IAP.Bangladesh.Robi;
+using Fenrinex.IAP.Bangladesh.ServerConnection;
+using Fenrinex.IAP.Bangladesh.TransactionManagement;
+using Fenrinex.IAP.Notifications;
+using StandIns;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The purchases' part of the game scene: the gem shop in the market screen, the store, the loading
+/// overlay, the Bangladeshi payment views and the notices; the purchase server stand-in started here.
+/// </summary>
+internal static partial class GameScene
+{
+    static partial void BuildPurchases()
+    {
+        GlobalSettings.PurchaseServerUrl = PurchaseServerStandIn.Start().Url;
+
+        // The gem shop, in the market screen's view.
+        var shop = SceneKit.Add<GemBuyControl>("GemBuyControl", Host.Find("MarketUI.view"));
+        foreach (int gems in new[] { 10, 25, 60 })
+        {
+            Button buy = SceneKit.Button("GemBuyControl.gem" + gems + "Btn", shop.gameObject);
+            SceneKit.Text("GemBuyControl.gem" + gems + "Btn.Text", buy.gameObject, gems + " gems");
+            SetOn(shop, "gem" + gems + "Btn", buy);
+            SetOn(shop, "gem" + gems + "ID", "heart_" + gems + "_prod");
+            SetOn(shop, "gem" + gems + "localCurrencyTxt", SceneKit.Text("GemBuyControl.gem" + gems + "localCurrencyTxt", buy.gameObject, "-"));
+        }
+        SetOn(shop, "loader", SceneKit.Make("GemBuyControl.loader", shop.gameObject, false));
+
+        // The store: the listener reads the IAP descriptor asset.
+        var store = SceneKit.Add<InAppPurchaseSystem>("InAppPurchaseSystem");
+        SetOn(store.gameObject.AddComponent<UnityIAPListener>(), "description", SceneKit.Asset<IAPDescriptor>("IAPDescriptor"));
+
+        var loading = SceneKit.Add<LoadIndicator>("LoadIndicator", canvas);
+        SetOn(loading, "overlay", SceneKit.Make("LoadIndicator.overlay", loading.gameObject));
+
+        // The Bangladeshi payment views; each script sits on an object that stays active.
+        GameObject bd = SceneKit.Make("BangladeshIAP", canvas);
+        GameObject rootView = SceneKit.Make("AllViewControl.rootViewObjects", bd, false);
+        GameObject gpPhoneView = SceneKit.Make("AllViewControl.purchaseViewObjects_GP", bd, false);
+        GameObject gpOtpView = SceneKit.Make("AllViewControl.OTP_viewObjects_GP", bd, false);
+        GameObject robiPhoneView = SceneKit.Make("AllViewControl.phoneNumInputView_Robi", bd, false);
+        GameObject robiPromptView = SceneKit.Make("AllViewControl.promptView_Robi", bd, false);
+        GameObject robiSmsView = SceneKit.Make("AllViewControl.smsInstructionView_Robi", bd, false);
+        GameObject bkashView = SceneKit.Make("AllViewControl.bkashWebView", bd, false);
+
+        var views = SceneKit.Add<AllViewControl>("AllViewControl", bd);
+        SetOn(views, "rootViewObjects", new[] { rootView });
+        SetOn(views, "purchaseViewObjects_GP", new[] { gpPhoneView });
+        SetOn(views, "OTP_viewObjects_GP", new[] { gpOtpView });
+        SetOn(views, "phoneNumInputView_Robi", new[] { robiPhoneView });
+        SetOn(views, "promptView_Robi", new[] { robiPromptView });
+        SetOn(views, "smsInstructionView_Robi", new[] { robiSmsView });
+        SetOn(views, "bkashWebView", new[] { bkashView });
+        // "10 gems for 9.99" on the root view and on the Robi prompt.
+        SetOn(views, "gemheartNumberTexts", new[] { SceneKit.Text("AllViewControl.gemheartNumberTexts", rootView), SceneKit.Text("AllViewControl.gemheartNumberTexts.Robi", robiPromptView) });
+        SetOn(views, "gemsOrHearsTexts", new[] { SceneKit.Text("AllViewControl.gemsOrHearsTexts", rootView), SceneKit.Text("AllViewControl.gemsOrHearsTexts.Robi", robiPromptView) });
+        SetOn(views, "takaAmountTexts", new[] { SceneKit.Text("AllViewControl.takaAmountTexts", rootView), SceneKit.Text("AllViewControl.takaAmountTexts.Robi", robiPromptView) });
+
+        var root = SceneKit.Add<RootControl>("RootControl", bd);
+        SetOn(root, "rootViewObjects", new[] { rootView });
+        foreach (string b in new[] { "GP_flowBtn", "robiFlowBtn", "bkashFlowBtn", "crossBtn" })
+            SetOn(root, b, SceneKit.Button("RootControl." + b, rootView));
+
+        // GP: phone number view, then the OTP view with its countdown.
+        var gpPhone = SceneKit.Add<PurchaseViewControl>("PurchaseViewControl", bd);
+        SetOn(gpPhone, "instructionTxt", SceneKit.Text("PurchaseViewControl.instructionTxt", gpPhoneView, "Enter a Number."));
+        var otp = SceneKit.Add<OTP_ViewControl>("OTP_ViewControl", bd);
+        InputField pinField = SceneKit.Input("OTP_ViewControl.OTP_Inputfield", gpOtpView);
+        SetOn(otp, "OTP_Inputfield", pinField);
+        SetOn(otp, "loader", SceneKit.Make("OTP_ViewControl.loader", gpOtpView, false));
+        var timer = SceneKit.Add<TimerControl>("TimerControl", bd);
+        SetOn(timer, "OTP_View", gpOtpView);
+        SetOn(timer, "timerText", SceneKit.Text("TimerControl.timerText", gpOtpView, "03:00"));
+        var gpLinker = SceneKit.Add<GPSystemUILinker>("GPSystemUILinker", bd);
+        foreach (string b in new[] { "purchaseViewBackBtn", "purchaseViewCrossBtn", "purchaseViewProceedBtn" })
+            SetOn(gpLinker, b, SceneKit.Button("GPSystemUILinker." + b, gpPhoneView));
+        foreach (string b in new[] { "OtpViewbackBtn", "otpViewCrossBtn", "OtpViewProceedBtn" })
+            SetOn(gpLinker, b, SceneKit.Button("GPSystemUILinker." + b, gpOtpView));
+        InputField gpPhoneField = SceneKit.Input("GPSystemUILinker.phoneNumberField", gpPhoneView);
+        SetOn(gpLinker, "phoneNumberField", gpPhoneField);
+        SetOn(gpLinker, "phoneNumberText", gpPhoneField.textComponent);
+        SetOn(gpLinker, "OTP_PIN_Text", pinField.textComponent);
+
+        // Robi: phone number view, SMS instruction view, purchase prompt.
+        var robiPhone = SceneKit.Add<PhoneNumberView>("PhoneNumberView", bd);
+        foreach (string b in new[] { "purchaseViewBackBtn", "purchaseViewCrossBtn", "purchaseViewProceedBtn" })
+            SetOn(robiPhone, b, SceneKit.Button("PhoneNumberView." + b, robiPhoneView));
+        InputField robiPhoneField = SceneKit.Input("PhoneNumberView.phoneNumberField", robiPhoneView);
+        SetOn(robiPhone, "phoneNumberField", robiPhoneField);
+        SetOn(robiPhone, "phoneNumberText", robiPhoneField.textComponent);
+        SetOn(robiPhone, "phoneNumInstructionText", SceneKit.Text("PhoneNumberView.phoneNumInstructionText", robiPhoneView, "Enter a Number."));
+        SetOn(robiPhone, "instructionViewSMSText", SceneKit.Text("PhoneNumberView.instructionViewSMSText", robiSmsView));
+        SetOn(robiPhone, "loader", SceneKit.Make("PhoneNumberView.loader", robiPhoneView, false));
+        var instruction = SceneKit.Add<InstructionView>("InstructionView", bd);
+        foreach (string b in new[] { "instructionViewBackBtn", "instructionViewCrossBtn", "instructionViewSMS_Btn" })
+            SetOn(instruction, b, SceneKit.Button("InstructionView." + b, robiSmsView));
+        SetOn(instruction, "anyInstructionObject", robiSmsView);
+        SetOn(instruction, "anyRootViewObject", rootView);
+        SetOn(instruction, "anyPurchaseViewObject", robiPhoneView);
+        var prompt = SceneKit.Add<PromptView>("PromptView", bd);
+        SetOn(prompt, "promptViewYesBtn", SceneKit.Button("PromptView.promptViewYesBtn", robiPromptView));
+        SetOn(prompt, "promptViewNoBtn", SceneKit.Button("PromptView.promptViewNoBtn", robiPromptView));
+        SetOn(prompt, "loader", SceneKit.Make("PromptView.loader", robiPromptView, false));
+
+        // bKash: the pay URL loader shows over the root view; the web view fills its view's area.
+        var bkash = SceneKit.Add<WebViewControl>("WebViewControl", bd);
+        SetOn(bkash, "loader", SceneKit.Make("WebViewControl.loader", bd, false));
+        var web = SceneKit.Add<WebViewCore>("WebViewCore", bd);
+        SetOn(web, "viewArea", (RectTransform)SceneKit.Make("WebViewCore.viewArea", bkashView).transform);
+        SetOn(web, "canvas", canvas.GetComponent<Canvas>());
+        SetOn(web, "pageLoader", SceneKit.Make("WebViewCore.pageLoader", bkashView, false));
+        SetOn(web, "cancelBtn", SceneKit.Button("WebViewCore.cancelBtn", bkashView));
+
+        SceneKit.Add<PurchaseServer>("PurchaseServer", bd);
+        SceneKit.Add<PendingTaskControl>("PendingTaskControl", bd);
+
+        // The notices: a panel with its message, back and cancel buttons and a tap area.
+        var notice = SceneKit.Add<Notification>("Notification", canvas);
+        GameObject panel = SceneKit.Make("Notification.notificationObjects", notice.gameObject);
+        SetOn(notice, "notificationObjects", new[] { panel });
+        SetOn(notice, "messageText", SceneKit.Text("Notification.messageText", panel));
+        SetOn(notice, "backBtn", SceneKit.Button("Notification.backBtn", panel));
+        SetOn(notice, "cancelBtn", SceneKit.Button("Notification.cancelBtn", panel));
+        SetOn(notice, "triggers", new[] { SceneKit.Add<EventTrigger>("Notification.triggers", panel) });
+
+        var bangla = SceneKit.Add<NotificationBangla>("NotificationBangla", canvas);
+        GameObject banglaPanel = SceneKit.Make("NotificationBangla.notificationObjects", bangla.gameObject);
+        const string shopMsg = "Buy gems with GP, Robi or bKash: pick one and follow the steps.";
+        SetOn(bangla, "notificationObjects", new[] { banglaPanel });
+        SetOn(bangla, "messageText", SceneKit.Text("NotificationBangla.messageText", banglaPanel, shopMsg));
+        SetOn(bangla, "backBtn", SceneKit.Button("NotificationBangla.backBtn", banglaPanel));
+        SetOn(bangla, "cancelBtn", SceneKit.Button("NotificationBangla.cancelBtn", banglaPanel));
+        SetOn(bangla, "triggers", new[] { SceneKit.Add<EventTrigger>("NotificationBangla.triggers", banglaPanel) });
+        SetOn(bangla, "firstTimeInShopMsg", shopMsg);
+        SetOn(bangla, "firstTimeInSaveMeUI", "Buy hearts with GP, Robi or bKash to keep playing.");
+    }
+
+    /// <summary>A serialised field set as the scene file would hold it.</summary>
+    static void SetOn(Component c, string field, object value)
+    {
+        FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                      ?? throw new MissingFieldException(c.GetType().Name, field);
+        f.SetValue(c, value);
+    }
+}
