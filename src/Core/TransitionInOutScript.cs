@@ -3,9 +3,10 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Base of the panels that slide or fade in and out. Starts hidden; transitions run in unscaled
-/// time, since menus stop time. A newer transition takes over from the current point and the
-/// older one ends without its callback.
+/// Base of the panels that slide or fade in and out. Starts hidden; a hidden panel's object is
+/// inactive. Transitions run in unscaled time, since menus stop time; run them on another
+/// behaviour. A newer transition takes over from the current point and the older one ends without
+/// its callback.
 /// </summary>
 public class TransitionInOutScript : MonoBehaviour {
 
@@ -22,6 +23,7 @@ public class TransitionInOutScript : MonoBehaviour {
         initialized = true;
         OnInit();
         Apply(0f);
+        gameObject.SetActive(false);
     }
 
     /// <summary>Reads the shown state from the scene; runs once before the first transition.</summary>
@@ -38,6 +40,7 @@ public class TransitionInOutScript : MonoBehaviour {
             yield return new WaitForSecondsRealtime(iniDelay);
             if (id != transitionCount) { yield break; }
         }
+        if (enable) { gameObject.SetActive(true); }
         float target = enable ? 1f : 0f;
         while (shown != target) {
             shown = time <= 0 ? target : Mathf.MoveTowards(shown, target, Time.unscaledDeltaTime / time);
@@ -46,6 +49,7 @@ public class TransitionInOutScript : MonoBehaviour {
             yield return null;
             if (id != transitionCount) { yield break; }
         }
+        if (!enable) { gameObject.SetActive(false); }
         if (onComplete != null) { onComplete(); }
     }
 
