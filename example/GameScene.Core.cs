@@ -56,7 +56,7 @@ internal static partial class GameScene
 
         SceneKit.Add<LevelManager>("LevelManager");
         SceneKit.Add<TutorialScript>("TutorialScript");
-        SceneKit.Add<DayNightCycle>("DayNightCycle");
+        SceneKit.Set(SceneKit.Add<DayNightCycle>("DayNightCycle"), "secondsPerMode", 20f);
         SceneKit.Add<PushManager>("PushManager");
         var sound = SceneKit.Add<SoundKeeper>("SoundKeeper");
         SceneKit.Set(sound, "source", sound.gameObject.AddComponent<AudioSource>());

@@ -60,6 +60,7 @@ public class GoalsUI : MonoBehaviour
             rewardAmountText.text = gm.currentGoalSetProfile.fireflyReward.ToString();
             rewardAmountText2.text = gm.currentGoalSetProfile.fireflyReward.ToString();
 
+            rewardClaimButton.onClick.RemoveListener(OnClaim);
             rewardClaimButton.onClick.AddListener(OnClaim);
 
             bool setComplete = GoalManager.IsReadyToReward();
