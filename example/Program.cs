@@ -62,6 +62,10 @@ internal static class Program
             case "enter":
                 Host.Enter(Need(arg), GameObject.FindWithTag("Player"));
                 break;
+            case "hit":
+                IHitable hitable = Need(arg).GetComponent<IHitable>() ?? throw new ArgumentException(arg + " cannot be hit");
+                hitable.TakeAttackHit(Dir.RIGHT, PlayerManager.playerAttacker);
+                break;
             case "wait":
                 float seconds = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
                 for (float t = 0; t < seconds - 1e-4f; t += Host.FrameTime)
