@@ -43,6 +43,7 @@ internal static class Program
         switch (words[0])
         {
             case "click":
+                arg = line.Substring(words[0].Length).Trim(); // an IMGUI label may hold spaces
                 Say(Host.Click(arg), "clicked " + arg, "nothing to click named " + arg);
                 break;
             case "type":

@@ -9,6 +9,8 @@ internal static class Scenes
     {
         ["game"] = GameScene.Build,
         ["intro"] = IntroScene.Build,
+        ["plugins"] = PluginsScene.Build,
+        ["facebook-examples"] = FacebookExamplesScene.Build,
     };
 
     internal static void Load(string name) => Host.LoadScene(All[name]);

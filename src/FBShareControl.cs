@@ -25,7 +25,7 @@ public class FBShareControl : MonoBehaviour
                 if(!fbSharedOneTime.value){
                     fbSharedOneTime.value = true;
                     Debug.LogWarning("5 gem rewarded!");
-                    DailyRewardAnimator.instance.startshow();
+                    DailyRewardAnimator.instance.startshow(false);
                     CyneDorAnalyticsHandler.ReportFBShare(CyneDorAnalyticsHandler.Labels_FBShare.success_rewarded);
                 }
                 else{

@@ -1,4 +1,4 @@
-using DG.Tweening;
+using FishSpace;
 using TelnoDex;
 using Fenrinex.NativePlugins;
 using System;

@@ -100,7 +100,7 @@ namespace UnityEngine
                 field.onEndEdit.Invoke(text);
                 return true;
             }
-            if (!GUILayout.drawn.Contains("field:" + objectName)) return false;
+            if (!GUILayout.drawn.Any(d => d.StartsWith("field:") && d.Substring(6).Trim() == objectName.Trim())) return false;
             GUILayout.pendingFieldLabel = objectName;
             GUILayout.pendingFieldText = text;
             Frame();

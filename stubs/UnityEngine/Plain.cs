@@ -3,6 +3,7 @@
 // machine (these machines have no network; no run may reach an address that the code names).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Threading;
 
@@ -14,6 +15,49 @@ namespace UnityEngine
     {
         public int width, height;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+        /// <summary>A PNG of the texture's size; the art is blank, so every pixel is clear.</summary>
+        public byte[] EncodeToPNG()
+        {
+            var rows = new System.IO.MemoryStream();
+            using (var z = new System.IO.Compression.ZLibStream(rows, System.IO.Compression.CompressionLevel.Fastest, true))
+                for (int y = 0; y < height; y++) z.Write(new byte[1 + 4 * width]);
+            var png = new System.IO.MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            void Chunk(string type, byte[] data)
+            {
+                byte[] body = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+                png.Write(BigEndian((uint)data.Length));
+                png.Write(body);
+                png.Write(BigEndian(Crc(body)));
+            }
+            Chunk("IHDR", BigEndian((uint)width).Concat(BigEndian((uint)height)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
+            Chunk("IDAT", rows.ToArray());
+            Chunk("IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static byte[] BigEndian(uint v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
+
+        static uint Crc(byte[] data)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in data)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+            }
+            return ~crc;
+        }
+    }
+
+    /// <summary>Form data for a web request: text fields and files.</summary>
+    public class WWWForm
+    {
+        public readonly Dictionary<string, string> fields = new Dictionary<string, string>();
+        public readonly Dictionary<string, byte[]> binary = new Dictionary<string, byte[]>();
+        public void AddField(string fieldName, string value) => fields[fieldName] = value;
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) => binary[fieldName] = contents;
     }
 
     public class SpriteRenderer : Component { public Color color = Color.white; public Sprite sprite; }

@@ -2,7 +2,6 @@ using Fenrinex.NativePlugins;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 namespace Fenrinex.Leaderboard
 {
