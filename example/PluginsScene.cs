@@ -22,7 +22,7 @@ internal static class PluginsScene
         Screen<Test_FB_ParticularFriend_AppRequest>(canvas);
         Screen<Test_FB_FeedShare>(canvas);
         Screen<Test_FB_GetPhoto>(canvas);
-        Wire(Screen<Test_FB_PostPhoto>(canvas), "postPhoto", new Texture2D(256, 256) { name = "Test_FB_PostPhoto.postPhoto" });
+        SceneKit.Set(Screen<Test_FB_PostPhoto>(canvas), "postPhoto", new Texture2D(256, 256) { name = "Test_FB_PostPhoto.postPhoto" });
         Screen<Test_FB_PostStatus>(canvas);
         Screen<Test_FB_ShareLink>(canvas);
 
@@ -37,22 +37,18 @@ internal static class PluginsScene
         var leaderboard = Screen<Test_Global_LoadCustomLeaderboard>(canvas);
         Under(leaderboard, "content", "leaderboard");
         var row = Screen<Test_Global_LeaderboardView>(SceneKit.Prefab("LeaderboardRow"));
-        Wire(leaderboard, "leaderIDprefab", row.transform);
+        SceneKit.Set(leaderboard, "leaderIDprefab", row.transform);
 
         var achievements = Screen<Test_Global_LoadCustomAchievement>(canvas);
         Under(achievements, "content", "achievement");
         var achievementRow = Screen<Test_Global_AchievementView>(SceneKit.Prefab("AchievementRow"));
         Under(achievementRow, "description", "descriptionObj");
-        Wire(achievements, "achievementPrefab", achievementRow.transform);
+        SceneKit.Set(achievements, "achievementPrefab", achievementRow.transform);
 
         var scroll = SceneKit.Add<ScrollRect>("Test_ScrollUnityFunctionality", canvas);
         scroll.content = SceneKit.Make("Test_ScrollUnityFunctionality.content", scroll.gameObject).GetComponent<RectTransform>();
-        Wire(scroll.gameObject.AddComponent<Test_ScrollUnityFunctionality>(), "scroll", scroll);
+        SceneKit.Set(scroll.gameObject.AddComponent<Test_ScrollUnityFunctionality>(), "scroll", scroll);
     }
-
-    /// <summary>Sets a serialised field, private ones too, as the scene file does.</summary>
-    internal static void Wire(Component target, string field, object value) =>
-        target.GetType().GetField(field, Fields).SetValue(target, value);
 
     internal static T Read<T>(Component target, string field) => (T)target.GetType().GetField(field, Fields).GetValue(target);
 

@@ -41,6 +41,16 @@ namespace PlayFab
             session = null;
         }
 
+        /// <summary>Another player, as a title's server would add one: a new account with this display name and value of
+        /// the statistic. The client's session stays as it is.</summary>
+        public static string AddPlayer(string displayName, string statistic, int value)
+        {
+            var a = NewAccount();
+            a.DisplayName = displayName;
+            a.Statistics[statistic] = value;
+            return a.PlayFabId;
+        }
+
         public static void AddTitleNews(string title, string body) =>
             news.Insert(0, new TitleNewsItem { Title = title, Body = body, Timestamp = DateTime.UtcNow, NewsId = "news" + news.Count });
 
