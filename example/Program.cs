@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 internal static class Program
 {
-    const string Help = "commands: click NAME | type NAME TEXT | key KEYCODE | tap | swipe left|right|up|down | enter NAME | hit NAME | wait SECONDS | show NAME | list | quit";
+    const string Help = "commands: click NAME | type NAME TEXT | key KEYCODE | tap | swipe left|right|up|down | enter NAME | hit NAME | score COINS | player NAME COINS | wait SECONDS | show NAME | list | quit";
 
     static int Main(string[] args)
     {
@@ -43,6 +43,7 @@ internal static class Program
         switch (words[0])
         {
             case "click":
+                arg = line.Substring(words[0].Length).Trim(); // an IMGUI label may hold spaces
                 Say(Host.Click(arg), "clicked " + arg, "nothing to click named " + arg);
                 break;
             case "type":
@@ -74,6 +75,12 @@ internal static class Program
                     Host.Frame();
                 }
                 return;
+            case "score": // the run's end: the coins go to the player's PlayFab score
+                Fenrinex.Leaderboard.LeaderboardLoginScore.instance.SaveScore(int.Parse(arg), null);
+                break;
+            case "player": // another player on the PlayFab stand-in: player NAME COINS
+                PlayFab.PlayFabStandIn.AddPlayer(arg, "Coins", int.Parse(words[2]));
+                break;
             case "show":
                 Show(Need(arg));
                 break;
