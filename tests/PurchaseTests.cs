@@ -32,6 +32,8 @@ public class PurchaseTests
         Host.Frame();
         Assert.True(Host.Click("OpenMarketButton"));
         Host.Frame();
+        // Past the start's pending-purchase retry, which would also take up a purchase made in its first 2 s.
+        if (!keepSave) Host.Run(2.1f);
     }
 
     static bool Shows(string name) => Host.Find(name).activeInHierarchy;
