@@ -112,9 +112,9 @@ public class LeaderboardControl : MonoBehaviour
     {
         Debug.Log("lets get the leaderboard up!");
 
-        // Pages upward by moreScoreEntries, e.g. first shown 30 with 20 per page asks from 10;
-        // clamped to 0.
-        int start = lastFromPosition - moreScoreEntries;
+        // Pages upward by moreScoreEntries, e.g. first shown 30 with 20 per page asks from
+        // position 9 (ranks 10 to 29); clamped to 0, asking then only for the ranks above.
+        int start = lastFromPosition - 1 - moreScoreEntries;
         if (start < 0)
         {
             start = 0;
@@ -124,35 +124,36 @@ public class LeaderboardControl : MonoBehaviour
         {
             return;
         }
-        LoadMore(start, true);
+        LoadMore(start, true, lastFromPosition - 1 - start);
     }
     void LoadMoreDown()
     {
         Debug.Log("lets get the leaderboard down!");
 
-        int start = lastToPosition + 1;
+        int start = lastToPosition;
         if (start < 0)
         {
             start = 0;
         }
 
-        if (lastFromPosition < 2)
+        if (lastToPosition < 1)
         {
             return;
         }
-        LoadMore(start, false);
+        LoadMore(start, false, moreScoreEntries);
     }
 
-    void LoadMore(int startPosition, bool up)
+    void LoadMore(int startPosition, bool up, int count)
     {
         // Rows are captured before reset because reset moves them to the recycle bin; they are
-        // reinstalled with the new page on the correct side.
+        // reinstalled with the new page on the correct side, so they stay in use.
         var alreadyExistingEntries = leaderboard.GetCurrentEntries();
         leaderboard.ResetCurrentEntries();
-        FenrinexPlugins.social.playfab.GetLeaderBoard(startPosition, moreScoreEntries, (ldData) =>
+        alreadyExistingEntries.ForEach(entry => entry.isItFree = false);
+        FenrinexPlugins.social.playfab.GetLeaderBoard(startPosition, count, (ldData) =>
         {
-            // ProcessLdData overwrites the last positions, so they are saved to restore when the
-            // page comes back empty.
+            // ProcessLdData overwrites the last positions, so they are saved to restore the end
+            // the page did not move, or both when the page comes back empty.
             int tempFromPos = lastFromPosition, tempToPos = lastToPosition;
             Debug.Log("lets view the leaderboard up.");
 
@@ -164,11 +165,13 @@ public class LeaderboardControl : MonoBehaviour
                 {
                     moredEntries.AddRange(alreadyExistingEntries);
                     InstallOnContent(moredEntries, content);
+                    lastToPosition = tempToPos;
                 }
                 else
                 {
                     alreadyExistingEntries.AddRange(moredEntries);
                     InstallOnContent(alreadyExistingEntries, content);
+                    lastFromPosition = tempFromPos;
                 }
             }
             else

@@ -147,6 +147,28 @@ public class SocialTests
     }
 
     [Fact]
+    public void Leaderboard_LoadingMoreAddsThePagesBelowAndAboveWithNoRankTwiceOrSkipped()
+    {
+        StartWithPlayers(50);
+        Host.Click("LeaderboardLoginScore.loginFBbtn");
+        Host.Frame();
+        LeaderboardLoginScore.instance.SaveScore(4650, null);
+        Host.Click("LeaderboardControl.leaderboardBtn");
+        Host.Run(3f);
+        Host.Click("LeaderboardControl.reloadLeaderboardBtn");
+        Assert.Equal("No.2 P49 4900", Rows()[0]);
+
+        Host.Click("LeaderboardControl.loadDownBtn");
+        Assert.Equal(50, Rows().Length);
+        Assert.Equal("No.51 P1 100", Rows().Last());
+        Host.Click("LeaderboardControl.loadUpBtn");
+        Host.Click("LeaderboardControl.loadUpBtn");
+        Host.Click("LeaderboardControl.loadDownBtn");
+        Assert.Equal(Enumerable.Range(1, 51).Select(r => "No." + r), Rows().Select(r => r.Split(' ')[0]));
+        Assert.Equal("No.1 P50 5000", Rows()[0]);
+    }
+
+    [Fact]
     public void Leaderboard_AReloadReusesThePooledRowsAndDropsTheHighlight()
     {
         StartWithPlayers(12);

@@ -61,6 +61,8 @@ public class LeaderPool
                 currentListEntries.Add(pool[i]);
             }
         }
+        // In the order shown, which differs from the pool's once rows have been reused.
+        currentListEntries.Sort((a, b) => a.itemTr.GetSiblingIndex().CompareTo(b.itemTr.GetSiblingIndex()));
         return currentListEntries;
     }
     public LeaderEntryPool GetFreeEntry()
