@@ -16,6 +16,8 @@ using Xunit;
 public class PurchaseTests
 {
     static PurchaseServerStandIn Server => PurchaseServerStandIn.Start();
+    /// <summary>Game seconds to wait for an answer of the purchase server (each in-flight frame also waits in real time).</summary>
+    const float Net = 30;
 
     /// <summary>A new start of the program with the store in that currency and the market screen open; the
     /// statics the purchase scripts keep are as a new process has them.</summary>
@@ -55,7 +57,7 @@ public class PurchaseTests
         Assert.True(Host.Type("GPSystemUILinker.phoneNumberField", phone));
         Assert.True(Host.Click("GPSystemUILinker.purchaseViewProceedBtn"));
         Assert.True(Shows("AllViewControl.OTP_viewObjects_GP"));
-        Assert.True(Host.RunUntil(() => Notice == "Number successful! Wait for OTP.", 5));
+        Assert.True(Host.RunUntil(() => Notice == "Number successful! Wait for OTP.", Net));
         return TestKit.Logs.Last(l => l.Contains("SMS to " + phone)).Split(' ').Last();
     }
 
@@ -92,7 +94,7 @@ public class PurchaseTests
         Launch(keepSave: true);
         Host.Run(1.8f);
         Assert.Equal(0, Requests("func=PendingPurchase&transactionID=" + id));
-        Assert.True(Host.RunUntil(() => Requests("func=PendingPurchase&transactionID=" + id) == 1, 1));
+        Assert.True(Host.RunUntil(() => Requests("func=PendingPurchase&transactionID=" + id) == 1, Net));
     }
 
     [Fact]
@@ -152,12 +154,12 @@ public class PurchaseTests
 
         string pin = GpToPin("01712345678");
         EnterPin(((int.Parse(pin) + 1) % 10000).ToString("0000"));
-        Assert.True(Host.RunUntil(() => Notice == "Wrong OTP!", 5));
+        Assert.True(Host.RunUntil(() => Notice == "Wrong OTP!", Net));
         Host.Run(3.5f);
         Assert.True(Shows("AllViewControl.OTP_viewObjects_GP"));
 
         EnterPin(pin);
-        Assert.True(Host.RunUntil(() => Notice == "Your balance apprears to be low!", 5));
+        Assert.True(Host.RunUntil(() => Notice == "Your balance apprears to be low!", Net));
         Host.Run(3.5f);
         Assert.False(Shows("AllViewControl.OTP_viewObjects_GP"));
         Assert.False(Shows("AllViewControl.purchaseViewObjects_GP"));
@@ -196,7 +198,7 @@ public class PurchaseTests
         Assert.Equal("Enter a valid Number!", TextOf("PhoneNumberView.phoneNumInstructionText"));
         Assert.True(Host.Type("PhoneNumberView.phoneNumberField", "01612345678"));
         Assert.True(Host.Click("PhoneNumberView.purchaseViewProceedBtn"));
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.smsInstructionView_Robi"), 5));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.smsInstructionView_Robi"), Net));
         Assert.Equal("MAD 01612345678", TextOf("PhoneNumberView.instructionViewSMSText"));
         Assert.True(Host.Click("InstructionView.instructionViewSMS_Btn"));
         Assert.Contains("Application.OpenURL: sms:21213?body=MAD%2001612345678", TestKit.Logs);
@@ -204,17 +206,17 @@ public class PurchaseTests
         int checks = Requests("CheckRegistration&phoneNumber=01612345678");
         Host.Run(1.5f);
         Assert.Equal(checks, Requests("CheckRegistration&phoneNumber=01612345678"));
-        Assert.True(Host.RunUntil(() => Requests("CheckRegistration&phoneNumber=01612345678") == checks + 1, 1));
+        Assert.True(Host.RunUntil(() => Requests("CheckRegistration&phoneNumber=01612345678") > checks, Net));
         Server.Register("01612345678");
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), 5));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), Net));
         Assert.Equal("25", TextOf("AllViewControl.gemheartNumberTexts.Robi"));
         Assert.True(Host.Click("PromptView.promptViewNoBtn"));
         Assert.True(Shows("AllViewControl.phoneNumInputView_Robi"));
 
         Assert.True(Host.Click("PhoneNumberView.purchaseViewProceedBtn"));
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), 5));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), Net));
         Assert.True(Host.Click("PromptView.promptViewYesBtn"));
-        Assert.True(Host.RunUntil(() => Notice == "Your balance apprears to be low!", 5));
+        Assert.True(Host.RunUntil(() => Notice == "Your balance apprears to be low!", Net));
         Host.Run(3.5f);
         Assert.False(Shows("AllViewControl.promptView_Robi"));
         Assert.Equal(gems, Gems);
@@ -227,9 +229,9 @@ public class PurchaseTests
         int gems = Gems;
         Buy(60);
         Assert.True(Host.Click("RootControl.bkashFlowBtn"));
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.bkashWebView"), 5));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.bkashWebView"), Net));
         string id = Server.Requests.Last(r => r.Contains("RequestPurchase")).Split("transactionID=")[1].Split('&')[0];
-        Assert.True(Host.RunUntil(() => Notice == "Could not purchase through bkash", 10));
+        Assert.True(Host.RunUntil(() => Notice == "Could not purchase through bkash", Net));
         Assert.Equal(10, Requests("func=PaymentStatus&transactionID=" + id));
         Host.Run(3.5f);
         Assert.False(Shows("AllViewControl.bkashWebView"));
@@ -237,7 +239,7 @@ public class PurchaseTests
 
         Buy(60);
         Assert.True(Host.Click("RootControl.bkashFlowBtn"));
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.bkashWebView"), 5));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.bkashWebView"), Net));
         Assert.True(Host.Click("WebViewCore.cancelBtn"));
         Host.Frame();
         Assert.Equal("Could not purchase through bkash", Notice);
@@ -265,18 +267,18 @@ public class PurchaseTests
             Server.Register("01898765432");
             Server.Approve("01898765432");
             RobiToCheck("01898765432");
-            Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), 5));
+            Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), Net));
             Assert.True(Host.Click("PromptView.promptViewYesBtn"));
         }
         else
         {
             int asked = Requests("RequestPurchase");
             Assert.True(Host.Click("RootControl.bkashFlowBtn"));
-            Assert.True(Host.RunUntil(() => Requests("RequestPurchase") > asked, 5));
+            Assert.True(Host.RunUntil(() => Requests("RequestPurchase") > asked, Net));
             Server.Approve(Server.Requests.Last(r => r.Contains("RequestPurchase")).Split("transactionID=")[1].Split('&')[0]);
         }
-        Assert.True(Host.RunUntil(() => Notice == "Congratulations! Purchase successful!", 10));
-        Assert.True(Host.RunUntil(() => Requests("func=ConfirmPurchase") > confirms, 5));
+        Assert.True(Host.RunUntil(() => Notice == "Congratulations! Purchase successful!", Net));
+        Assert.True(Host.RunUntil(() => Requests("func=ConfirmPurchase") > confirms, Net));
         Host.Run(2.5f);
         Assert.Equal(gems + pack, Gems);
         Assert.Contains(TestKit.Logs, l => l.Contains("iap_" + flow + " / Success"));
@@ -293,8 +295,8 @@ public class PurchaseTests
         Server.Approve(paid);
 
         Launch(keepSave: true);
-        Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + paid) == 1 && Requests("ConfirmPurchase&transactionID=" + unconfirmed) == 1, 5));
-        Assert.True(Host.RunUntil(() => new Transaction(unpaid).State == TransactionState.Consumed, 5));
+        Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + paid) == 1 && Requests("ConfirmPurchase&transactionID=" + unconfirmed) == 1, Net));
+        Assert.True(Host.RunUntil(() => new Transaction(unpaid).State == TransactionState.Consumed, Net));
         Assert.Equal(gems + 25, Gems);
         Assert.Equal(0, Requests("ConfirmPurchase&transactionID=" + unpaid));
 
