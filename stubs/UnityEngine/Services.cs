@@ -74,8 +74,11 @@ namespace UnityEngine
         static void Write(object message, LogType type, string stackTrace = "")
         {
             string text = message?.ToString() ?? "Null";
-            Console.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text);
-            Application.Raise(text, stackTrace ?? "", type);
+            lock (Console.Out) // a stand-in server may log from its own thread
+            {
+                Console.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text);
+                Application.Raise(text, stackTrace ?? "", type);
+            }
         }
     }
 
