@@ -34,8 +34,10 @@ public class ButterflyCountAutoLoader : MonoBehaviour {
   void OnEnable () {
     if (valueText == null)
       valueText = GetComponent<Text> ();
-    valueText.text = PlayerManager.GetFireflyBalance ().ToString ();
+    startFF = targetFF = runningFF = FollowedCount ();
+    valueText.text = runningFF.ToString ();
   }
+  protected virtual int FollowedCount () => PlayerManager.GetFireflyBalance ();
   /// <summary>
   /// Counter animation: each change restarts from the currently shown value and counts toward the
   /// new total over one second.

@@ -11,4 +11,5 @@ public class ButterflyDoubleAutoLoader : ButterflyCountAutoLoader {
         PlayerManager.instance.playerActionHasChangedFireflyCountOfThisRun += UpdateFireFlyUIText;
         runningFF =  PlayerManager.instance.GetFireflyCollectedOnThisRun();
     }
+    protected override int FollowedCount() => PlayerManager.instance.GetFireflyCollectedOnThisRun();
 }

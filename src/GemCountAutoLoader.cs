@@ -25,7 +25,8 @@ public class GemCountAutoLoader : MonoBehaviour {
   void OnEnable () {
     if (valueText == null)
       valueText = GetComponent<Text> ();
-    valueText.text = PlayerManager.GetGemBalance ().ToString ();
+    startGem = targetGem = runningGem = PlayerManager.GetGemBalance ();
+    valueText.text = runningGem.ToString ();
   }
   /// <summary>
   /// Same one-second, twenty-step counter as the firefly loader, without the particle or image

@@ -185,16 +185,17 @@ public class characterRotater : MonoBehaviour {
 		curdepth = storage[i].depth;
 		curpos = storage[i].pos;
 		curscale = storage[i].scale;
-		// A model whose target falls off either end is placed at slot 4 without interpolating.
+		// A model whose target falls off either end is placed at the other end without interpolating:
+		// leftward at slot 4, rightward at slot 0; the layout at f = 0 (Start) keeps it at slot 4.
 		if(j<0){
 			curdepth = finaldepth = storage[4].depth;
 			curpos = finalpos = storage[4].pos;
 			curscale = finalscale = storage[4].scale;
 		}
 		else if(j>4){
-			curdepth = finaldepth = storage[4].depth;
-			curpos = finalpos = storage[4].pos;
-			curscale = finalscale = storage[4].scale;
+			curdepth = finaldepth = storage[f > 0 ? 0 : 4].depth;
+			curpos = finalpos = storage[f > 0 ? 0 : 4].pos;
+			curscale = finalscale = storage[f > 0 ? 0 : 4].scale;
 		}
 		else {
 			finaldepth = storage[j].depth;

@@ -66,6 +66,21 @@ public class CoreTests
         PlayerManager.AddRemoveGems(5);
         Assert.Equal("25", gems.text);
         Assert.Equal("7", TextOf("ButterflyCountAutoLoader"));
+
+        // The shop's panel counts while the screen has stopped time, and a count cut off by hiding never stalls it.
+        Text shopGems = TestKit.Get<Text>("BottomCurrencyPanel.GemCountAutoLoader");
+        PlayerManager.AddRemoveGems(-20);
+        Host.Run(1.1f);
+        Assert.Equal("5", shopGems.text);
+        PlayerManager.AddRemoveGems(10);
+        Host.Run(0.3f);
+        Assert.True(Host.Click("MarketUI.backButton"));
+        Host.Run(1f);
+        Assert.True(Host.Click("OpenMarketButton"));
+        Host.Run(0.5f);
+        PlayerManager.AddRemoveGems(5);
+        Host.Run(1.1f);
+        Assert.Equal("20", shopGems.text);
     }
 
     [Fact]
@@ -73,8 +88,10 @@ public class CoreTests
     {
         TestKit.Start("game");
         Host.Run(0.5f);
+        PlayerManager.AddRemoveFireFlies(350);
         KickOff();
         Assert.Equal(HeroState.INGAME, PlayerManager.heroState);
+        Assert.Equal("0", TextOf("ButterflyDoubleAutoLoader"));
         Assert.False(Shown("FlierManager.startPanelFlier"));
         Assert.True(Shown("PauseButton") && Shown("FlierManager.inGameBottomPanelFlier"));
         Assert.False(Shown("GemCountAutoLoader"));
@@ -557,8 +574,8 @@ public class CoreTests
         Assert.Equal(PlayerManager.instance.madHeroManager.GetProfile(centred).title, TextOf("HeroShopUI.characterName"));
         Assert.Equal(Vector3.zero, slots[centred].localPosition);
         Assert.Equal(Vector3.one, slots[centred].localScale);
-        // The others: two beside the centre at the secondary slots, two at the tertiary ones.
-        var others = slots.Values.Where(t => t != slots[centred]).Select(t => (Mathf.Abs(t.localPosition.x), t.localPosition.z, t.localScale.x)).OrderBy(s => s.Item1).ToList();
-        Assert.Equal(new[] { (2f, 1f, 0.7f), (2f, 1f, 0.7f), (3.5f, 2f, 0.5f), (3.5f, 2f, 0.5f) }, others);
+        // The others: one on each side of the centre at the secondary slots, one on each side at the tertiary ones.
+        var others = slots.Values.Where(t => t != slots[centred]).Select(t => (t.localPosition.x, t.localPosition.z, t.localScale.x)).OrderBy(s => s.Item1).ToList();
+        Assert.Equal(new[] { (-3.5f, 2f, 0.5f), (-2f, 1f, 0.7f), (2f, 1f, 0.7f), (3.5f, 2f, 0.5f) }, others);
     }
 }
