@@ -172,6 +172,13 @@ public class PurchaseTests
     {
         Launch("BDT");
         Buy(25);
+        // A number the server refuses: its reset notice must leave the countdown free to start again.
+        Assert.True(Host.Click("RootControl.GP_flowBtn"));
+        Assert.True(Host.Type("GPSystemUILinker.phoneNumberField", "017-1234567"));
+        Assert.True(Host.Click("GPSystemUILinker.purchaseViewProceedBtn"));
+        Assert.True(Host.RunUntil(() => Notice == "Invalid number", Net));
+        Assert.True(Host.Click("Notification.backBtn"));
+        Assert.True(Host.Click("GPSystemUILinker.purchaseViewBackBtn"));
         GpToPin("01787654321");
         Text timer = TestKit.Get<Text>("TimerControl.timerText");
         Assert.True(Host.RunUntil(() => timer.text == "02:50", 15));
@@ -220,6 +227,13 @@ public class PurchaseTests
         Host.Run(3.5f);
         Assert.False(Shows("AllViewControl.promptView_Robi"));
         Assert.Equal(gems, Gems);
+
+        // A new purchase with another, unregistered number is checked until it registers too.
+        Buy(25);
+        RobiToCheck("01687654321");
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.smsInstructionView_Robi"), Net));
+        Server.Register("01687654321");
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), Net));
     }
 
     [Fact]
@@ -243,9 +257,15 @@ public class PurchaseTests
         Assert.True(Host.Click("WebViewCore.cancelBtn"));
         Host.Frame();
         Assert.Equal("Could not purchase through bkash", Notice);
-        Host.Run(4f);
-        Assert.False(Shows("AllViewControl.bkashWebView"));
+        // The cancel's failure can be reported twice, and the second notice starts its timer again.
+        Assert.True(Host.RunUntil(() => Notice == null && !Shows("AllViewControl.bkashWebView"), Net));
         Assert.Equal(gems, Gems);
+
+        GlobalSettings.PurchaseServerUrl = Server.Url + "/unreachable";
+        Buy(60);
+        Assert.True(Host.Click("RootControl.bkashFlowBtn"));
+        Assert.True(Host.RunUntil(() => Notice == "Could not get pay info! Try again!!", Net));
+        Assert.False(Shows("WebViewControl.loader"));
     }
 
     [Theory]
@@ -293,6 +313,7 @@ public class PurchaseTests
         string unpaid = LeaveTransaction(TransactionState.SentToServer, 60);
         string unconfirmed = LeaveTransaction(TransactionState.ConsumeAcknowledgementSentToServer, 10);
         Server.Approve(paid);
+        Server.Approve(unconfirmed);
 
         Launch(keepSave: true);
         Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + paid) == 1 && Requests("ConfirmPurchase&transactionID=" + unconfirmed) == 1, Net));
@@ -319,6 +340,12 @@ public class PurchaseTests
         Host.Run(0.4f);
         Assert.Equal(1, closed);
         Assert.Null(Notice);
+        Notification.Show("First", false, null, true, 2f);
+        Host.Run(1f);
+        Notification.Show("Second", false);
+        Host.Run(1.5f);
+        Assert.Equal("Second", Notice);
+        Assert.True(Host.Click("Notification.backBtn"));
         foreach (string closer in new[] { "Notification.backBtn", "Notification.cancelBtn", "Notification.triggers" })
         {
             Notification.Show("Close me", false, () => closed++);
@@ -392,6 +419,7 @@ public class PurchaseTests
     [InlineData("PIN", "12345", false)]
     [InlineData("PIN", "12.3", false)]
     [InlineData("PIN", "-123", false)]
+    [InlineData("PIN", "abcd", false)]
     public void NumberAndPinChecks(string check, string input, bool valid)
     {
         bool result = check == "GP" ? BangladeshIAPSystemUtil.IsTheGPPhoneNumberRight(input)

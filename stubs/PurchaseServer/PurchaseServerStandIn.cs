@@ -109,7 +109,8 @@ namespace StandIns
                         Json(ctx, new { statusCode = done ? 200 : 404, message = done ? "Paid" : "No payment for this transaction" });
                         return;
                     case "/wreckingmad/general/general.php?ConfirmPurchase":
-                        Json(ctx, new { statusCode = 200, message = "Confirmed" });
+                        bool held = IsPaid(q["transactionID"], null);
+                        Json(ctx, new { statusCode = held ? 200 : 404, message = held ? "Confirmed" : "No paid transaction with this id" });
                         return;
                 }
                 BkashPayment payment;

@@ -38,13 +38,11 @@ namespace Fenrinex.IAP.Bangladesh
         internal static bool IsTheGPOTP_PIN_Right(string number)
         {
             int num = -1;
-            // TryParse leaves num at 0 when parsing fails, so non-numeric text still passes this
-            // check. Only the length and the dot test reject such input.
-            int.TryParse(number, out num);
-            bool judgement = num >= 0;
+            // Only plain digits parse: no sign, space or other character.
+            bool judgement = int.TryParse(number, System.Globalization.NumberStyles.None, null, out num) && num >= 0;
             bool judgement2 = number.Contains(".");
-            // Leading zeros are accepted, so "0042" passes, while "-123" fails because the parsed
-            // value is negative.
+            // Leading zeros are accepted, so "0042" passes, while "-123" fails because a sign does
+            // not parse.
             bool judgement3 = number.Length == 4;
             return judgement && !judgement2 && judgement3;
         }

@@ -72,6 +72,8 @@ namespace Fenrinex.IAP.Notifications
         internal static void Show(string message, bool willReset, Action OnOkOrCancel = null, bool willAutoClose = false, float delayAmount = 5.0f)
         {
             opened = true;
+            // A new notice cancels the auto-close of the one it replaces.
+            instance.StopAllCoroutines();
             instance.willReset = willReset;
             instance.messageText.text = message;
             instance.notificationObjects.SetActiveIAP(true);

@@ -22,8 +22,7 @@ namespace Fenrinex.IAP.Bangladesh.Bkash
         /// </summary>
         internal static void StartBkashFlow()
         {
-            // The loader stays on until the web view reports a result; it is not hidden here when
-            // the URL fetch fails.
+            // The loader stays on until the web view reports a result, or the URL fetch fails.
             instance.loader.SetActiveIAP(true);
             PurchaseServer.FetchBkashPayUrl((fetchSuccess, payUrl) =>
             {
@@ -85,6 +84,7 @@ namespace Fenrinex.IAP.Bangladesh.Bkash
                 {
                     //when could not fetch pay url from server it will not even initiate bkash request
                     PurchaseServer.SetCurrentTransactionState(TransactionState.Invalid);
+                    instance.loader.SetActiveIAP(false);
 
                     Notification.Show("Could not get pay info! Try again!!", false, null, false, 5f);
                 }

@@ -43,11 +43,12 @@ namespace Fenrinex.IAP.Bangladesh.GP
 
         private void Start()
         {
-            Notification.AddListenerOnReset(() => { ResetEverything(); });
+            Notification.AddListenerOnReset(() => { ResetScript(); });
         }
 
         /// <summary>
-        /// One countdown per purchase; it stays blocked until ResetAll clears purchaseInProcess.
+        /// One countdown per purchase; it stays blocked until ResetAll or a reset notice clears
+        /// purchaseInProcess.
         /// </summary>
         public static void StartExecution()
         {

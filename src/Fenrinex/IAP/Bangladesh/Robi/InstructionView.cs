@@ -37,6 +37,7 @@ namespace Fenrinex.IAP.Bangladesh.Robi
         {
             instance.smsContent = content;
             instance.phoneNum = phoneNum;
+            instance.userRegistered = false;
         }
 
         private void Awake()
@@ -116,8 +117,8 @@ namespace Fenrinex.IAP.Bangladesh.Robi
         }
 
         /// <summary>
-        /// Only the timer is cleared; userRegistered stays as it was, and only Awake sets it back
-        /// to false.
+        /// Only the timer is cleared; userRegistered is set back to false by Awake and by a new
+        /// number.
         /// </summary>
         private void ResetScript()
         {
