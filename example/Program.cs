@@ -102,6 +102,7 @@ internal static class Program
     static void Show(GameObject go)
     {
         string text = go.GetComponent<InputField>()?.text ?? go.GetComponent<Text>()?.text;
-        Console.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (text != null ? " text=\"" + text + "\"" : ""));
+        Console.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (text != null ? " text=\"" + text + "\"" : "")
+            + (go.GetComponent<ScrollRect>() is ScrollRect scroll ? " position=" + scroll.normalizedPosition : ""));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Facebook.Unity.Example;
 using UnityEngine;
 using Xunit;
@@ -6,28 +7,39 @@ public class FacebookExampleTests
 {
     static string Response(string menu) => Host.Find(menu).GetComponent<MenuBase>().LastResponse;
 
-    // F1, F2
+    // F1, F2 (the app opened by a link, or not)
     [Theory]
-    [InlineData("AccessTokenMenu", "Refresh Access Token", "Error response: No current access token to refresh: log in first")]
-    [InlineData("AppLinks", "Get App Link", "Success response: {\"url\":\"\",\"did_complete\":true}")]
-    [InlineData("AppLinks", "Fetch Deferred App Link", "Success response: {\"url\":\"\",\"did_complete\":true}")]
-    public void Menus_EachButtonShowsItsResult(string menu, string button, string shown)
+    [InlineData("AccessTokenMenu", "Refresh Access Token", null, "Error response: No current access token to refresh: log in first")]
+    [InlineData("AppLinks", "Get App Link", "https://fb.me/game?ref=ad", "Success response: {\"url\":\"https://fb.me/game?ref=ad\",\"did_complete\":true}")]
+    [InlineData("AppLinks", "Fetch Deferred App Link", "https://fb.me/game?ref=ad", "Success response: {\"url\":\"https://fb.me/game?ref=ad\",\"did_complete\":true}")]
+    [InlineData("AppLinks", "Get App Link", null, "Success response: {\"url\":\"\",\"did_complete\":true}")]
+    public void Menus_EachButtonShowsItsResult(string menu, string button, string appLink, string shown)
     {
-        TestKit.Start("facebook-examples");
-        Assert.True(Host.Click(button));
-        Assert.Equal(shown, Response(menu));
-        Assert.Contains(menu + " result: " + shown, TestKit.Logs);
+        System.Environment.SetEnvironmentVariable("APP_LINK", appLink);
+        try
+        {
+            TestKit.Start("facebook-examples");
+            Assert.True(Host.Click(button));
+            Assert.Equal(shown, Response(menu));
+            Assert.Contains(menu + " result: " + shown, TestKit.Logs);
+        }
+        finally { System.Environment.SetEnvironmentVariable("APP_LINK", null); }
     }
 
     [Fact]
-    public void AccessToken_RefreshGivesTheLoggedInUserANewToken()
+    public void AccessToken_AfterLoginOnTheMainMenuEachRefreshGivesANewToken()
     {
         TestKit.Start("facebook-examples");
-        Facebook.Unity.FB.LogInWithReadPermissions(null, null);
-        string old = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString;
-        Host.Click("Refresh Access Token");
-        Assert.StartsWith("Success response: {\"access_token\":\"" + Facebook.Unity.AccessToken.CurrentAccessToken.TokenString, Response("AccessTokenMenu"));
-        Assert.NotEqual(old, Facebook.Unity.AccessToken.CurrentAccessToken.TokenString);
+        Assert.True(Host.Click("Login"));
+        Assert.StartsWith("Success response: {\"user_id\":", Response("MainMenu"));
+        var tokens = new System.Collections.Generic.List<string> { Facebook.Unity.AccessToken.CurrentAccessToken.TokenString };
+        for (int i = 0; i < 2; i++)
+        {
+            Host.Click("Refresh Access Token");
+            tokens.Add(Facebook.Unity.AccessToken.CurrentAccessToken.TokenString);
+            Assert.StartsWith("Success response: {\"access_token\":\"" + tokens[i + 1], Response("AccessTokenMenu"));
+        }
+        Assert.Equal(3, tokens.Distinct().Count());
     }
 
     // F3

@@ -346,6 +346,8 @@ public class SocialTests
         TestKit.Start("plugins");
         Host.Click("Test_Global_AddScoreToLeaderboard.addScoreBtn");
         Assert.Equal("score push failure!", T("Test_Global_AddScoreToLeaderboard.logView").text);
+        Assert.True(Host.Click("Test_Global_LoadCustomLeaderboard.showCustomLeaderboardBtn"));
+        Assert.Contains("'ldData' is null. This means callback says that the leaderboard data is null.", TestKit.Logs);
         Host.Click("Test_Global_Signin.signinBtn");
         Assert.Equal("Signin success!", T("Test_Global_Signin.logView").text);
         Host.Click("Test_Global_GetUserScore.getUserScoreBtn");
@@ -355,7 +357,7 @@ public class SocialTests
         Assert.Equal("User's score is: 1", T("Test_Global_GetUserScore.logView").text);
 
         Assert.False(Active("Test_Global_LoadCustomLeaderboard.leaderboard"));
-        Host.Click("Test_Global_LoadCustomLeaderboard.showCustomLeaderboardBtn");
+        Assert.True(Host.Click("Test_Global_LoadCustomLeaderboard.showCustomLeaderboardBtn"));
         var row = Host.Find("Test_Global_LoadCustomLeaderboard.content").transform.GetChild(0);
         Assert.Equal("1", row.name);
         Assert.Equal(new[] { Social.localUser.id, "1", Social.localUser.userName, "Score is: 1" },
@@ -396,20 +398,20 @@ public class SocialTests
         if (text != "") Assert.Equal(text, T("Test_Global_AchievementView.description").text);
     }
 
-    // P3
+    // P3: a drag's last frame can overshoot (elastic); the test mirrors that and clamps it
     [Theory]
-    [InlineData(1.3f, 1f)]
-    [InlineData(-0.2f, 0f)]
-    [InlineData(0.25f, 0.25f)]
-    public void ScrollTest_MirrorsThePositionAndClampsItToZeroToOne(float dragged, float kept)
+    [InlineData(-1728f, 1.18f, 1f)]
+    [InlineData(1152f, -0.12f, 0f)]
+    [InlineData(288f, 0.25f, 0.25f)]
+    public void ScrollTest_FollowsADragMirrorsThePositionAndClampsItToZeroToOne(float dragUp, float mirrored, float kept)
     {
         TestKit.Start("plugins");
         var scroll = TestKit.Get<ScrollRect>("Test_ScrollUnityFunctionality");
         Assert.Equal(0.39999998f, scroll.verticalNormalizedPosition);
-        scroll.verticalNormalizedPosition = dragged;
-        Host.Frame();
+        var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Host.Swipe(centre, centre + new Vector2(0, dragUp));
         var test = TestKit.Get<Test_ScrollUnityFunctionality>("Test_ScrollUnityFunctionality");
-        Assert.Equal(dragged, (float)typeof(Test_ScrollUnityFunctionality).GetField("y", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(test));
-        Assert.Equal(kept, scroll.verticalNormalizedPosition);
+        Assert.Equal(mirrored, (float)typeof(Test_ScrollUnityFunctionality).GetField("y", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(test), 3);
+        Assert.Equal(kept, scroll.verticalNormalizedPosition, 3);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): FB.Init, log in, share, feed, app requests, the Graph API
 // paths the game's wrapper uses, access-token refresh, app links and canvas payments. Everything is answered from a
-// local user on this machine; nothing is sent anywhere. Dialogs succeed unless a test makes the next one fail
-// (FacebookStandIn.FailNextDialog); payments answer unpaid.
+// local user on this machine, app links from the link that opened the app (APP_LINK); nothing is sent anywhere.
+// Dialogs succeed unless a test makes the next one fail (FacebookStandIn.FailNextDialog); payments answer unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -228,11 +228,11 @@ namespace Facebook.Unity
             callback?.Invoke(r);
         }
 
-        /// <summary>The link this app was opened with: none on this machine.</summary>
+        /// <summary>The link this app was opened with (Application.absoluteURL), empty when none.</summary>
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
         {
-            Result r = IsInitialized ? Result.Of(("url", ""), ("did_complete", true)) : Result.Failed("FB.Init has not been called");
-            r.Url = "";
+            Result r = IsInitialized ? Result.Of(("url", Application.absoluteURL), ("did_complete", true)) : Result.Failed("FB.Init has not been called");
+            r.Url = Application.absoluteURL;
             callback?.Invoke(r);
         }
 
@@ -254,11 +254,11 @@ namespace Facebook.Unity
                 callback?.Invoke(r);
             }
 
-            /// <summary>A deferred link waits only for a first start from an ad: none on this machine.</summary>
+            /// <summary>The link that led to the app's install: here the link that opened it, empty when none.</summary>
             public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback = null)
             {
-                Result r = IsInitialized ? Result.Of(("url", ""), ("did_complete", true)) : Result.Failed("FB.Init has not been called");
-                r.Url = "";
+                Result r = IsInitialized ? Result.Of(("url", Application.absoluteURL), ("did_complete", true)) : Result.Failed("FB.Init has not been called");
+                r.Url = Application.absoluteURL;
                 callback?.Invoke(r);
             }
         }

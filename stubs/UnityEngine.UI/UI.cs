@@ -131,6 +131,16 @@ namespace UnityEngine.UI
         public Vector2 normalizedPosition;
         public float horizontalNormalizedPosition { get => normalizedPosition.x; set => normalizedPosition.x = value; }
         public float verticalNormalizedPosition { get => normalizedPosition.y; set => normalizedPosition.y = value; }
+        Vector3 dragAt;
+
+        /// <summary>Follows a drag over the screen as the content follows a finger: a drag of the screen's height
+        /// (width) scrolls the whole range, upward (leftward) toward 0. Not clamped, as an elastic scroll overshoots.</summary>
+        void Update()
+        {
+            Vector3 d = Input.mousePosition - dragAt;
+            if (!Input.mouseDown && (Input.mouseHeld || Input.mouseUp)) normalizedPosition -= new Vector2(d.x / Screen.width, d.y / Screen.height);
+            dragAt = Input.mousePosition;
+        }
     }
 }
 

@@ -89,6 +89,8 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string identifier => "com.game.local";
+        /// <summary>The link that opened the app: environment variable APP_LINK, empty when none.</summary>
+        public static string absoluteURL => Environment.GetEnvironmentVariable("APP_LINK") ?? "";
         public static string persistentDataPath => Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.GetFullPath("save");
 
         internal static void Raise(string text, string stackTrace, LogType type) => logMessageReceived?.Invoke(text, stackTrace, type);

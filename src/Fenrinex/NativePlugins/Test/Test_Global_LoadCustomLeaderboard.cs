@@ -27,8 +27,8 @@ namespace Fenrinex.NativePlugins.Test
                 showCustomLeaderboardBtn.interactable = false;
                 FenrinexPlugins.social.googleOrApple.LoadGlobalLeaderboardForCustomUI("LEADERBOARD_ID_PLACEHOLDER", (LeaderboardData ldData) =>
                 {
-                    // On either early return the button stays disabled and the panel hidden, so
-                    // the screen needs re-enabling before another try.
+                    // Any answer frees the button for another try; on either early return the panel stays hidden.
+                    showCustomLeaderboardBtn.interactable = true;
                     if (ldData == null) {
                         Debug.Log("'ldData' is null. This means callback says that the leaderboard data is null.");
                         return;
@@ -54,7 +54,6 @@ namespace Fenrinex.NativePlugins.Test
                         // placement, not the content's local layout.
                         temp.SetParent(content.transform, true);
                     }
-                    showCustomLeaderboardBtn.interactable = true;
                     leaderboard.SetActive(true);
                 });
             });
