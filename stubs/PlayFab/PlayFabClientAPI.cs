@@ -10,13 +10,12 @@ using UnityEngine;
 
 namespace PlayFab
 {
-    public enum PlayFabErrorCode { Success, InvalidParams, InvalidUsernameOrPassword, AccountNotFound, UsernameNotAvailable, EmailAddressNotAvailable, InvalidFacebookToken, NotAuthenticated }
+    public enum PlayFabErrorCode { InvalidParams, InvalidUsernameOrPassword, AccountNotFound, UsernameNotAvailable, EmailAddressNotAvailable, InvalidFacebookToken, NotAuthenticated }
 
     public class PlayFabError
     {
         public PlayFabErrorCode Error;
         public string ErrorMessage;
-        public int HttpCode = 400;
 
         public string GenerateErrorReport() => Error + ": " + ErrorMessage;
     }

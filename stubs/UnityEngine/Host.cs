@@ -146,9 +146,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in other.GetComponents<MonoBehaviour>()) if (b.isActiveAndEnabled) Runtime.Call(b, "OnTriggerEnter", trigger.GetComponent<Collider>());
         }
 
-        /// <summary>The app goes to the background (true) or comes back (false).</summary>
-        public static void Pause(bool paused) => Runtime.Broadcast("OnApplicationPause", paused);
-
         /// <summary>The app quits: OnApplicationQuit, then PlayerPrefs are saved, as Unity saves on quit.</summary>
         public static void Quit()
         {

@@ -60,11 +60,11 @@ namespace UnityEngine
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) => binary[fieldName] = contents;
     }
 
-    public class SpriteRenderer : Component { public Color color = Color.white; public Sprite sprite; }
+    public class SpriteRenderer : Component { public Color color = Color.white; }
 
     public class Camera : Behaviour { }
 
-    public class Collider : Component { public bool isTrigger; }
+    public class Collider : Component { }
 
     public class Canvas : Behaviour { }
 
@@ -105,7 +105,6 @@ namespace UnityEngine
         public string url { get; }
         public string text { get; private set; } = "";
         public string error { get; private set; }
-        public bool isDone => done;
         public override bool keepWaiting => !done;
 
         public WWW(string url)
@@ -138,7 +137,6 @@ namespace UnityEngine.Playables
     public class PlayableDirector : Behaviour
     {
         public bool playing;
-        public void Play() { playing = true; Debug.Log("PlayableDirector.Play"); }
         public void Stop() { playing = false; Debug.Log("PlayableDirector.Stop"); }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal static readonly List<Object> objects = new List<Object>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<KeyValuePair<float, Object>> delayedDestroys = new List<KeyValuePair<float, Object>>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static bool building;
 
@@ -100,11 +99,10 @@ namespace UnityEngine
                 }
         }
 
-        internal static void Destroy(Object obj, float t = 0)
+        internal static void Destroy(Object obj)
         {
             if (obj is null || obj.destroyed) return;
-            if (t > 0) delayedDestroys.Add(new KeyValuePair<float, Object>(Time.time + t, obj));
-            else if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
+            if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -150,7 +148,6 @@ namespace UnityEngine
             foreach (GameObject root in objects.OfType<GameObject>().Where(g => g.transform.parent == null && (destroyAll || !g.keepOnLoad)).ToList())
                 DestroyNow(root);
             destroyQueue.Clear();
-            delayedDestroys.Clear();
             if (build == null) return;
             int first = objects.Count;
             building = true;
@@ -179,11 +176,6 @@ namespace UnityEngine
             GUILayout.BeginFrame();
             foreach (MonoBehaviour b in Live()) if (Has(b, "OnGUI") && !b.destroyed && b.isActiveAndEnabled) Call(b, "OnGUI");
             GUILayout.EndFrame();
-            foreach (var d in delayedDestroys.Where(d => d.Key <= Time.time).ToList())
-            {
-                delayedDestroys.Remove(d);
-                Destroy(d.Value);
-            }
             foreach (Object o in destroyQueue.ToList()) DestroyNow(o);
             destroyQueue.Clear();
         }
@@ -197,7 +189,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -226,7 +217,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Func<bool> ready;
         internal bool done;
@@ -244,7 +234,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, routine = routine };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             running.Add(c);
             Step(c);

@@ -20,7 +20,6 @@ public class WebViewObject : MonoBehaviour
     public bool visibility { get; private set; }
     public (int left, int top, int right, int bottom) margins { get; private set; }
     public List<string> evaluatedJS { get; } = new List<string>();
-    public string url { get { return current >= 0 ? history[current] : null; } }
 
     public void Init(Action<string> cb = null, bool transparent = false, string ua = "", Action<string> err = null,
                      Action<string> httpErr = null, Action<string> ld = null, bool enableWKWebView = false,
@@ -43,7 +42,6 @@ public class WebViewObject : MonoBehaviour
 
     public void SetVisibility(bool v) { visibility = v; }
 
-    public bool GetVisibility() { return visibility; }
 
     public bool CanGoBack() { return current > 0; }
 
