@@ -23,6 +23,13 @@ public class ButterflyCountAutoLoader : MonoBehaviour {
     FireFlyUpdateloader ();
     basic = valueText.color;
   }
+  void OnDestroy () {
+    if (PlayerManager.instance != null) {
+      // Whichever count FireFlyUpdateloader followed.
+      PlayerManager.instance.playerActionHasChangedFireflyCount -= UpdateFireFlyUIText;
+      PlayerManager.instance.playerActionHasChangedFireflyCountOfThisRun -= UpdateFireFlyUIText;
+    }
+  }
   protected virtual void FireFlyUpdateloader () {
     PlayerManager.instance.playerActionHasChangedFireflyCount += UpdateFireFlyUIText;
     runningFF = PlayerManager.GetFireflyBalance ();

@@ -19,6 +19,10 @@ public class GemCountAutoLoader : MonoBehaviour {
     runningGem = PlayerManager.GetGemBalance ();
     basic = valueText.color;
   }
+  void OnDestroy () {
+    if (PlayerManager.instance != null)
+      PlayerManager.instance.playerActionHasChangedGemCount -= UpdateGemUIText;
+  }
   void GemUpdate (int value, int change) {
     valueText.text = value.ToString ();
   }

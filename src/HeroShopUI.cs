@@ -133,7 +133,7 @@ public class HeroShopUI: MonoBehaviour, IGameScreen
                     SetHighlightedHeroOnUI(profile);
 
                     //Analytics
-                    CyneDorAnalyticsHandler.ReportHero(CyneDorAnalyticsHandler.Actions_HeroMenu.BUY_SUCCESS, PlayerManager.instance.madHeroManager.currentlySelectedHeroID);
+                    CyneDorAnalyticsHandler.ReportHero(CyneDorAnalyticsHandler.Actions_HeroMenu.BUY_SUCCESS, profile.heroID);
                 }
                 else
                 {
@@ -145,11 +145,11 @@ public class HeroShopUI: MonoBehaviour, IGameScreen
                         StartCoroutine(ChangeStateCo(false, OnGoToShopConfirmation)); //Go to shop, with callback.
 
                         //Analytics
-                        CyneDorAnalyticsHandler.ReportHero(CyneDorAnalyticsHandler.Actions_HeroMenu.BUY_REDIRECT, PlayerManager.instance.madHeroManager.currentlySelectedHeroID);
+                        CyneDorAnalyticsHandler.ReportHero(CyneDorAnalyticsHandler.Actions_HeroMenu.BUY_REDIRECT, profile.heroID);
                     },()=>
                     {
                         //Analytics
-                        CyneDorAnalyticsHandler.ReportHero(CyneDorAnalyticsHandler.Actions_HeroMenu.BUY_CANCEL, PlayerManager.instance.madHeroManager.currentlySelectedHeroID);
+                        CyneDorAnalyticsHandler.ReportHero(CyneDorAnalyticsHandler.Actions_HeroMenu.BUY_CANCEL, profile.heroID);
                     });
                 }
             });

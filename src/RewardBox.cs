@@ -41,6 +41,7 @@ public class RewardBox : MonoBehaviour, IHitable, IDestructible
         isSocial=false;
         if (isDailyReward)
         {
+            this.gameObject.SetActive(true);
             visualDR.SetActive(true);
             visualFB.SetActive(false);
             onBreak = OnDR;

@@ -81,6 +81,16 @@ public class CoreTests
         PlayerManager.AddRemoveGems(5);
         Host.Run(1.1f);
         Assert.Equal("20", shopGems.text);
+
+        // A counter destroyed with its panel no longer counts.
+        Assert.True(Host.Click("MarketUI.backButton"));
+        Host.Run(1f);
+        int finals = TestKit.Logs.Count(l => l.StartsWith("currently in final step"));
+        Object.Destroy(Host.Find("GemCountAutoLoader"));
+        Host.Frame();
+        PlayerManager.AddRemoveGems(5);
+        Host.Run(1.1f);
+        Assert.Equal(finals, TestKit.Logs.Count(l => l.StartsWith("currently in final step")));
     }
 
     [Fact]
@@ -355,6 +365,9 @@ public class CoreTests
             Host.Frame();
             var now = new HashSet<CloudBehaviour>(Object.FindObjectsOfType<CloudBehaviour>());
             Assert.InRange(now.Count, 1, 4);
+            // The gusty first half ends at its slice point, halfway across; the drift takes the cloud to the far end.
+            Assert.All(now.Where(c => c.transform.position.x > 0.5f), c => Assert.False(Phases(c)[0].WillRun));
+            Assert.All(before.Where(c => !now.Contains(c)), c => Assert.True(c.transform.position.x > 14.99f));
             full += now.Count == 4 ? 1 : 0;
             starts += now.Count(c => !before.Contains(c));
             seen.UnionWith(now);
@@ -369,7 +382,18 @@ public class CoreTests
         Assert.Equal(DayNightCycle.DayNightMode.Night, DayNightCycle.instance.mode);
         Assert.All(before, c => Assert.InRange(c.allClouds[0].spRnd.color.r, 0.39f, 1f));
         Assert.Contains(before, c => c.allClouds[0].spRnd.color.r < 0.42f);
+
+        // A cloud the pool makes at night takes the night colours too.
+        GameObject cloudPrefab = Host.Find("SkyCloudManager.allCloudPrefabs.0");
+        CloudBehaviour late;
+        do late = FishSpace.Pool.Instantiate(cloudPrefab).GetComponent<CloudBehaviour>(); while (seen.Contains(late));
+        late.StartCloud(new Vector3(-15, 8, 20));
+        Host.Run(1f);
+        Assert.InRange(late.allClouds[0].spRnd.color.r, 0.39f, 0.42f);
     }
+
+    static CloudAnimDescriptor[] Phases(CloudBehaviour cloud) =>
+        (CloudAnimDescriptor[])typeof(CloudBehaviour).GetField("allAnimations", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(cloud);
 
     [Fact]
     public void PowerUps_RendererShowsTheAskedModelAndTheStoneBreakerIsPlacedOnceAboveLevel1()

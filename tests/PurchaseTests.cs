@@ -317,15 +317,18 @@ public class PurchaseTests
 
         Launch(keepSave: true);
         Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + paid) == 1 && Requests("ConfirmPurchase&transactionID=" + unconfirmed) == 1, Net));
-        Assert.True(Host.RunUntil(() => new Transaction(unpaid).State == TransactionState.Consumed, Net));
+        Assert.True(Host.RunUntil(() => TestKit.Logs.Any(l => l.StartsWith("pending purchase server response") && l.Contains(unpaid)), Net));
+        Assert.Equal(TransactionState.SentToServer, new Transaction(unpaid).State);
         Assert.Equal(gems + 25, Gems);
         Assert.Equal(0, Requests("ConfirmPurchase&transactionID=" + unpaid));
 
+        // The one the server did not take stays pending: sent again at the next start, it pays once paid.
+        Server.Approve(unpaid);
         Launch(keepSave: true);
         Assert.False(PlayerPrefs.HasKey(paid + TransactionUtility.GetIDKeySign()));
         Assert.False(PlayerPrefs.HasKey(unconfirmed + TransactionUtility.GetIDKeySign()));
-        Host.Run(2.5f);
-        Assert.Equal(gems + 25, Gems);
+        Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + unpaid) == 1, Net));
+        Assert.Equal(gems + 25 + 60, Gems);
     }
 
     [Fact]
@@ -372,6 +375,12 @@ public class PurchaseTests
             Assert.False(Shows("NotificationBangla.notificationObjects"));
         }
         Assert.Equal(8, closed);
+        NotificationBangla.Show(false, () => closed++, true, 1f);
+        Assert.True(Host.Click("NotificationBangla.backBtn"));
+        NotificationBangla.Show(false, () => closed++);
+        Host.Run(1.2f);
+        Assert.True(Shows("NotificationBangla.notificationObjects"));
+        Assert.Equal(9, closed);
     }
 
     [Fact]

@@ -55,6 +55,12 @@ public class SocialTests
         Host.Click("DailyRewardAnimator.endbtn");
         Assert.Equal(10, PlayerManager.GetGemBalance());
         Assert.Equal(100, PlayerManager.GetFireflyBalance());
+
+        // A day after the claim, the next retry brings the box back.
+        PlayerPrefs.SetString("LAST_CLAIM_DATE_DAILYREWARD", DateTime.Now.AddHours(-25).ToString("o", CultureInfo.InvariantCulture));
+        UIHub.RestartGame(1);
+        Host.Run(0.5f);
+        Assert.True(Active("RewardBox") && Active("RewardBox.visualDR"));
     }
 
     [Theory]
@@ -144,6 +150,11 @@ public class SocialTests
         Assert.Equal(1f, TestKit.Get<ScrollRect>("LeaderboardScrollAnimation").verticalNormalizedPosition);
         Assert.Equal(new Color(1, 0.8f, 0.2f), Host.Find(FacebookStandIn.FirstName).GetComponent<ScoreRecord>().Banner.color);
 
+        // A second reload before the first one's scroll began still shows the rows.
+        Host.Click("LeaderboardControl.reloadLeaderboardBtn");
+        Host.Click("LeaderboardControl.reloadLeaderboardBtn");
+        Host.Run(5f);
+        Assert.All(Host.Find("LeaderboardControl.content").GetComponentsInChildren<Text>(), t => Assert.True(t.enabled));
     }
 
     [Fact]

@@ -38,8 +38,8 @@ public class CloudBehaviour : MonoBehaviour
     CloudAnimDescriptor animDesc;
 
     /// <summary>
-    /// Defaults to Day in Awake, so clouds fade toward day colours until a mode change event
-    /// arrives.
+    /// Takes the cycle's current mode each time the cloud is enabled, then follows the mode
+    /// change events.
     /// </summary>
     DayNightCycle.DayNightMode setMode;
 
@@ -48,6 +48,7 @@ public class CloudBehaviour : MonoBehaviour
     }
 
     private void OnEnable() {
+        setMode = DayNightCycle.instance.mode;
         DayNightCycle.instance.OnChangeDayNightMode += OnChangeDayNightMode;
     }
 
@@ -187,8 +188,8 @@ public class CloudColor{
 [System.Serializable]
 public class CloudAnimDescriptor{
     /// <summary>
-    /// Set true by SetData and false once the cloud reaches its target, its slice point, or the
-    /// vertical limit.
+    /// Set true by SetData and false once the cloud reaches its target, reaches or passes its
+    /// slice point, or the vertical limit.
     /// </summary>
     public bool WillRun{get;private set;}
     [Range(0f,1f)]public float sliceMax;
@@ -215,8 +216,9 @@ public class CloudAnimDescriptor{
         float distAmount = Mathf.Abs(from.x-to.x);
         sliceTarget = from;
         // The slice point lies a fraction of the horizontal distance away, e.g. from x = 0 to 40
-        // with sliceAmount 0.5 gives x = 20. It always lies toward +x.
+        // with sliceAmount 0.5 gives x = 20. It always lies toward +x, at the path's height there.
         sliceTarget.x = from.x+distAmount*sliceAmount;
+        sliceTarget.y = Mathf.Lerp(from.y,to.y,sliceAmount);
     }
 
     public void RunAnimation(){
@@ -236,7 +238,7 @@ public class CloudAnimDescriptor{
         if(
             Vector3.Distance(pos,to)<0.01f || 
             SkyCloudManager.IsCameraFar(pos) || 
-            Vector3.Distance(pos,sliceTarget)<0.01f
+            Vector3.Distance(pos,to)<=Vector3.Distance(sliceTarget,to)
             ){
             WillRun = false;
         }

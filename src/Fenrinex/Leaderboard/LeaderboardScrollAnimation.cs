@@ -118,10 +118,12 @@ namespace Fenrinex.Leaderboard {
 			fromPos = fromPosition;
             scroll.verticalNormalizedPosition = fromPosition;
 
+            // Restore the list and the placeholder captured by an earlier call before they are
+            // captured again, or their hidden state would become the new initial state.
+            if (ldUI != null)
+                ldUI.SetActive(true);
             ldUI = new LeaderUI(content);
             playerEntryUI = new LeaderUI(playerEntry);
-            // Restore the placeholder captured by an earlier call before it is captured again, or
-            // its hidden state would become the new initial state.
             if (playerEntryPlaceholderUI != null)
                 playerEntryPlaceholderUI.SetActive(true);
             playerEntryPlaceholderUI = new LeaderUI(playerEntryPlaceholder.transform);

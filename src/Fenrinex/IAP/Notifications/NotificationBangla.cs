@@ -81,14 +81,16 @@ namespace Fenrinex.IAP.Notifications
         {
             instance.willReset = willReset;
             opened = true;
+            // A new notice cancels the auto close of the one it replaces.
+            instance.StopAllCoroutines();
             instance.notificationObjects.SetActiveIAP(true);
             onOkOrCancel = OnOkOrCancel;
 
             if (willAutoClose)
             {
-                // Uses real time, so the auto close still fires while Time.timeScale is zero. The
-                // coroutine is not cancelled by a manual close; the opened check makes its later
-                // call a no-op.
+                // Uses real time, so the auto close still fires while Time.timeScale is zero. A
+                // manual close does not cancel the coroutine: the opened check makes its later call
+                // a no-op, and the next notice cancels it.
                 instance.StartCoroutine(instance.Delay(delayAmount, () =>
                 {
                     CloseNotification();

@@ -198,7 +198,7 @@ namespace Fenrinex.NativePlugins.InternalDoNotMessup
 
                 PlayFab.ClientModels.SendAccountRecoveryEmailRequest request = new SendAccountRecoveryEmailRequest ();
                 request.Email = emailID;
-                request.TitleId = "YOUR_PLAYFAB_TITLE_ID";
+                request.TitleId = titleID;
 
                 PlayFabResultGen resultData = new PlayFabResultGen ();
 

@@ -28,8 +28,8 @@ namespace Fenrinex.NativePlugins.Test
                 showCustomAchievementBtn.interactable = false;
                 FenrinexPlugins.social.googleOrApple.LoadAchievementsForCustomUI((AchievementData[] acData) =>
                 {
-                    // Every load appends new rows under content without removing old ones, so
-                    // clicking again duplicates the list.
+                    // Every load replaces the rows of the previous one.
+                    foreach (Transform old in content.transform) Destroy(old.gameObject);
                     for (int index = 0; index < acData.Length; index++)
                     {
                         AchievementData tempAch = acData[index];

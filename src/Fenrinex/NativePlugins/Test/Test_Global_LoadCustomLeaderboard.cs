@@ -42,7 +42,8 @@ namespace Fenrinex.NativePlugins.Test
                         Debug.Log("we got data from callback, lets process the leaderboard and show it to UI.");
                     }
                     // Rows are added in array order, which the field name gives as already sorted,
-                    // and they append to any rows from earlier loads.
+                    // and replace the rows of an earlier load.
+                    foreach (Transform old in content.transform) Destroy(old.gameObject);
                     for (int index = 0; index < ldData.allUsersSorted.Length; index++)
                     {
                         LeaderboardUser tempLD = ldData.allUsersSorted[index];

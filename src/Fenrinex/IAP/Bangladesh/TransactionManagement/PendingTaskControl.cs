@@ -60,9 +60,9 @@ namespace Fenrinex.IAP.Bangladesh.TransactionManagement
             {
                 PurchaseServer.MakePendingPurchase(tslist[0], (success) =>
                 {
-                    tslist[0].State = TransactionState.Consumed;
                     if (success)
                     {
+                        tslist[0].State = TransactionState.Consumed;
                         Transaction pending = tslist[0];
                         PlayerManager.AddRemoveGems(tslist[0].Reward);
                         if(tslist[0] != null && consumeTransactionList != null)
