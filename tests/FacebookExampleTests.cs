@@ -7,7 +7,7 @@ public class FacebookExampleTests
 {
     static string Response(string menu) => Host.Find(menu).GetComponent<MenuBase>().LastResponse;
 
-    // F1, F2 (the app opened by a link, or not)
+    // With the app opened by a link, or not.
     [Theory]
     [InlineData("AccessTokenMenu", "Refresh Access Token", null, "Error response: No current access token to refresh: log in first")]
     [InlineData("AppLinks", "Get App Link", "https://fb.me/game?ref=ad", "Success response: {\"url\":\"https://fb.me/game?ref=ad\",\"did_complete\":true}")]
@@ -42,7 +42,6 @@ public class FacebookExampleTests
         Assert.Equal(3, tokens.Distinct().Count());
     }
 
-    // F3
     [Fact]
     public void Pay_TheTypedProductIsPaidForAndAnswersUnpaid()
     {

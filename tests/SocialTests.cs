@@ -24,7 +24,6 @@ public class SocialTests
 
     static GameObject Child(GameObject go, string name) => go.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
 
-    // G1 (social start)
     [Fact]
     public void Start_FenrinexPluginsInitialisesGooglePlayFacebookAndPlayFab()
     {
@@ -35,7 +34,6 @@ public class SocialTests
         Assert.Contains("<color=green>Google play games system has been initialized!</color>", TestKit.Logs);
     }
 
-    // G3
     [Fact]
     public void DailyReward_HittingTheBoxShowsTheCardsAndClosingGrantsGemsAndFireflies()
     {
@@ -77,7 +75,6 @@ public class SocialTests
         Assert.Equal(shown, Active("RewardBox"));
     }
 
-    // G14
     [Fact]
     public void FacebookShare_TheFirstShareShowsTheFiveGemRewardAndGrantsItOnClose()
     {
@@ -117,7 +114,6 @@ public class SocialTests
         Assert.Equal(how == "repeat", PlayerPrefs.GetInt("FB_SHARE_FLAG") == 1);
     }
 
-    // G15
     static void StartWithPlayers(int count)
     {
         PlayFabStandIn.Reset();
@@ -219,7 +215,6 @@ public class SocialTests
         Assert.Same(a, pool.GetFreeEntry());
     }
 
-    // G16
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -235,7 +230,7 @@ public class SocialTests
         Assert.Equal(cancel ? 0 : 2, TestKit.Logs.Count(l => l.StartsWith("PlayGamesPlatform: leaderboard UI")));
     }
 
-    // L1, with ScPlayFab's rank numbering and Facebook name
+    // Also ScPlayFab's rank numbering and the Facebook name.
     [Fact]
     public void ScPlayFab_AccountsCoinsNewsAndBothLeaderboardForms()
     {
@@ -295,7 +290,6 @@ public class SocialTests
         Assert.Equal(new[] { 1, 2, 2, 7, 9 }, users.Select(u => u.userRank));
     }
 
-    // L2
     [Theory]
     [InlineData(3, true, 2, 20)]
     [InlineData(1, false, 0, 0)]
@@ -319,7 +313,6 @@ public class SocialTests
         Assert.Equal(gap, scoreToBeat);
     }
 
-    // P1
     [Theory]
     [InlineData("Test_FB_AppRequest", "appRequestBtn", null, "success!")]
     [InlineData("Test_FB_ParticularFriend_AppRequest", "particularFriendAppRequestBtn", "userIDfield", "success!")]
@@ -350,7 +343,6 @@ public class SocialTests
         Assert.Equal("(#100) Missing message or attachment", T("Test_FB_PostStatus.logView").text);
     }
 
-    // P2
     [Fact]
     public void GoogleScreens_SignInScoreLeaderboardAndAchievements()
     {
@@ -409,7 +401,7 @@ public class SocialTests
         if (text != "") Assert.Equal(text, T("Test_Global_AchievementView.description").text);
     }
 
-    // P3: a drag's last frame can overshoot (elastic); the test mirrors that and clamps it
+    // A drag's last frame can overshoot (elastic); the test mirrors that and clamps it
     [Theory]
     [InlineData(-1728f, 1.18f, 1f)]
     [InlineData(1152f, -0.12f, 0f)]
