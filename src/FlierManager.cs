@@ -276,7 +276,7 @@ public class FlierManager : MonoBehaviour {
     public void MenuTransitionManager(bool show) {
         if (show) {
 
-            TMan.timeScale = 0f;
+            Time.timeScale = 0f;
 
             showTimeDisabledTransitionItems.Clear();
 
@@ -302,7 +302,7 @@ public class FlierManager : MonoBehaviour {
             
         } else {
             // Time stays stopped if the game is still paused under the menu.
-            if (!UIHub.IsGamePaused()) { TMan.timeScale = 1f; }
+            if (!UIHub.IsGamePaused()) { Time.timeScale = 1f; }
 
             foreach (var item in showTimeDisabledTransitionItems) {
                 item.TransitionDo(this, true, animateTime_Default);

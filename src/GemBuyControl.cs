@@ -108,7 +108,7 @@ public class GemBuyControl : MonoBehaviour {
     }
 
     void BuyProduct(string id, int gemCount, CyneDorAnalyticsHandler.Actions_InApp iapMode, System.Action OnComplete) {
-        TMan.timeScale = 0;
+        Time.timeScale = 0;
         Debug.Log("buy call for productID: " + id);
         LoadIndicator.SetState(true);
         InAppPurchaseSystem.BuyProduct(id, IAPOrigin.FromShop, (bool success, string productID) => {

@@ -19,7 +19,7 @@ public class ResetManager : MonoBehaviour
     {
         retryCount ++;
         CyneDorAnalyticsHandler.ReportRetryAttempt(retryCount, LevelManager.instance.currentLevelNumber);
-        TMan.timeScale = timeScale;
+        Time.timeScale = timeScale;
         if (onGameSceneCleanUp != null)
         {
             onGameSceneCleanUp();
