@@ -242,7 +242,7 @@ internal static partial class GameScene
         goals.claimButtonText = SceneKit.Text("GoalsUI.claimButtonText", goals.rewardClaimButton.gameObject, "Claim");
         goals.detailItems = new List<GoalItemPrefabUI>();
         goals.progressionItems = new List<GoalProgressionItemPrefabUI>();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < GoalManager.GOALS_PER_SET; i++)
         {
             var item = SceneKit.Add<GoalItemPrefabUI>("GoalsUI.detailItems." + i, goals.detailsList);
             item.normalTextColor = Color.white;

@@ -69,7 +69,7 @@ public class GoalsUI : MonoBehaviour
             rewardClaimRoot.SetActive(setComplete && UIHub.menuState == MenuState.MENU);
 
             // Assumes exactly three goals per set and at least three prefab items in each list.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < GoalManager.GOALS_PER_SET; i++)
             {
                 detailItems[i].Load(gm.GetGoalTrackingData(i));
             }
@@ -84,7 +84,7 @@ public class GoalsUI : MonoBehaviour
         }
         else
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < GoalManager.GOALS_PER_SET; i++)
             {
                 progressionItems[i].Load(gm.GetGoalTrackingData(i));
             }

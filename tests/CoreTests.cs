@@ -224,7 +224,7 @@ public class CoreTests
         Assert.Equal("First Steps", TextOf("GoalsUI.title"));
         Assert.Equal("50", TextOf("GoalsUI.rewardAmountText"));
         Assert.Equal(new[] { "Collect 10 Coins", "Break 5 Blocks", "Kill 3 Enemies" },
-            Enumerable.Range(0, 3).Select(i => TextOf("GoalsUI.detailItems." + i + ".description")));
+            Enumerable.Range(0, GoalManager.GOALS_PER_SET).Select(i => TextOf("GoalsUI.detailItems." + i + ".description")));
         Assert.False(Shown("GoalsUI.rewardClaimRoot"));
         Host.Click("MarketUI.backButton");
 
