@@ -220,7 +220,6 @@ public class LeaderboardControl : MonoBehaviour
     }
     public static Transform CloneTransform(Transform t)
     {
-        Transform tClone = (Transform)Instantiate(t, t.position, t.rotation);
-        return tClone;
+        return Instantiate(t, t.position, t.rotation);
     }
 }

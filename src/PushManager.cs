@@ -54,7 +54,7 @@ public class PushManager : MonoBehaviour
         LocalNotification.CancelNotification(1);
 
         // 864,000,000,000 ticks per day / 10,000 ticks per ms = 86,400,000 ms, a one-day delay.
-        long deliveryTime = (long)(System.TimeSpan.TicksPerDay / System.TimeSpan.TicksPerMillisecond);
+        long deliveryTime = System.TimeSpan.TicksPerDay / System.TimeSpan.TicksPerMillisecond;
         // Test mode shortens the delay to 60,000 ms, one minute.
         if (_testMode) deliveryTime = 60 * 1000;
 

@@ -118,8 +118,7 @@ public class CoreTests
         Assert.True(Shown("GemCountAutoLoader"));
 
         bool calledBack = false;
-        FlierManager hud = GameScene.flierManager;
-        hud.OnResumeByPlayer(() => calledBack = true);
+        GameScene.flierManager.OnResumeByPlayer(() => calledBack = true);
         Host.Run(0.5f);
         Assert.True(calledBack);
         Assert.False(Shown("FlierManager.pausePanelFlier") || Shown("FlierManager.pauseIndicator"));

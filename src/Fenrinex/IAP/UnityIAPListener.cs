@@ -43,12 +43,9 @@ namespace Fenrinex.IAP
 
                 if (description.useSubscription)
                 {
-                    IDs subidsDomainForGoogle = (new IDs {
+                    IDs ids = new IDs {
                         { this.description.subscriptionProductDomainForGoogle, GooglePlay.Name }
-                    });
-
-                    IDs ids = null;
-                    ids = subidsDomainForGoogle;
+                    };
 
                     if(ids != null)
                     {
@@ -61,7 +58,7 @@ namespace Fenrinex.IAP
 
                 if (description.useConsumable || description.useNonConsumable || description.useSubscription)
                 {
-                    UnityPurchasing.Initialize((IStoreListener)this, configuration);
+                    UnityPurchasing.Initialize(this, configuration);
                     Debug.Log("<color=green>In App purchase system has been initialized!</color>");
                 }
             }

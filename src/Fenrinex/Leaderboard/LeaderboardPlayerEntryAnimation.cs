@@ -89,8 +89,7 @@ public class LeaderboardPlayerEntryAnimation : MonoBehaviour
                 colorProps[2] = new LeaderEntryPropertyColor(textColor, entryRecord.EntryRank);
                 colorProps[3] = new LeaderEntryPropertyColor(textColor, entryRecord.EntryScore);
 
-                LeaderEntryDescriptor desc = new LeaderEntryDescriptor(colorProps, null);
-                entryRecord.SetDescriptor(desc);
+                entryRecord.SetDescriptor(new LeaderEntryDescriptor(colorProps, null));
             }
         }
     }
