@@ -81,18 +81,18 @@ public class DailyRewardAnimator : MonoBehaviour {
 		yield return StartCoroutine(chestup ());
 		card_gem.gameObject.SetActive (true);
 		card_flies.gameObject.SetActive (daily);
-		// d is the unit diagonal and e its horizontal mirror; f is the path length. With V=3, H=4:
-		// f=5, d=(0.8,0.6).
-		Vector3 d = (Vector3.up * cardupdistanceV + Vector3.right * cardupdistanceH).normalized;
-		Vector3 e = d;
-		e.x = -d.x;
-		float f = Mathf.Sqrt (cardupdistanceV * cardupdistanceV + cardupdistanceH * cardupdistanceH);
+		// gemDir is the unit diagonal and fliesDir its horizontal mirror. With V=3, H=4: pathLength=5,
+		// gemDir=(0.8,0.6).
+		Vector3 gemDir = (Vector3.up * cardupdistanceV + Vector3.right * cardupdistanceH).normalized;
+		Vector3 fliesDir = gemDir;
+		fliesDir.x = -gemDir.x;
+		float pathLength = Mathf.Sqrt (cardupdistanceV * cardupdistanceV + cardupdistanceH * cardupdistanceH);
 		float timer = 0;
 		while (timer <= carduptime) {
 			timer += Time.deltaTime;
 			if (daily) {
-				card_gem.Translate (d * (f / carduptime) * Time.deltaTime);
-				card_flies.Translate (e * (f / carduptime) * Time.deltaTime);
+				card_gem.Translate (gemDir * (pathLength / carduptime) * Time.deltaTime);
+				card_flies.Translate (fliesDir * (pathLength / carduptime) * Time.deltaTime);
 				// timer/carduptime may pass 1 on the last frame, but Mathf.Lerp clamps it.
 				card_gem.localScale = cardscale_gem * Mathf.Lerp (1f, cardmaxscale, timer / carduptime);
 				card_flies.localScale = cardscale_flies * Mathf.Lerp (1f, cardmaxscale, timer / carduptime);

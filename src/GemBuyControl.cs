@@ -47,20 +47,20 @@ public class GemBuyControl : MonoBehaviour {
 
     void UpdateLocalCurrentyTxt() {
         Debug.Log("init event has been called");
-        var t = InAppPurchaseSystem.GetLocalCurrencyForProductID(gem10ID);
+        var price = InAppPurchaseSystem.GetLocalCurrencyForProductID(gem10ID);
         // A null or empty price leaves the label's current text in place.
-        if (!string.IsNullOrEmpty(t)) {
-            gem10localCurrencyTxt.text = t;
+        if (!string.IsNullOrEmpty(price)) {
+            gem10localCurrencyTxt.text = price;
         }
 
-        t = InAppPurchaseSystem.GetLocalCurrencyForProductID(gem25ID);
-        if (!string.IsNullOrEmpty(t)) {
-            gem25localCurrencyTxt.text = t;
+        price = InAppPurchaseSystem.GetLocalCurrencyForProductID(gem25ID);
+        if (!string.IsNullOrEmpty(price)) {
+            gem25localCurrencyTxt.text = price;
         }
 
-        t = InAppPurchaseSystem.GetLocalCurrencyForProductID(gem60ID);
-        if (!string.IsNullOrEmpty(t)) {
-            gem60localCurrencyTxt.text = t;
+        price = InAppPurchaseSystem.GetLocalCurrencyForProductID(gem60ID);
+        if (!string.IsNullOrEmpty(price)) {
+            gem60localCurrencyTxt.text = price;
         }
     }
 

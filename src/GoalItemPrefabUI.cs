@@ -15,12 +15,12 @@ public class GoalItemPrefabUI : MonoBehaviour {
     /// A completed goal shows its tick, loses the highlight and has its tick background drawn at
     /// half alpha.
     /// </summary>
-    public void Load(GoalTrack gdd) {
+    public void Load(GoalTrack track) {
 
-        description.text = gdd.description;
-        description.color = (gdd.isComplete ? completedTextColor : normalTextColor);
-        tickObject.SetActive(gdd.isComplete);
-        highlightObject.SetActive( ! gdd.isComplete);
-        tickBGImage.color = new Color(1f, 1f, 1f, (gdd.isComplete ? 0.5f : 1f));
+        description.text = track.description;
+        description.color = (track.isComplete ? completedTextColor : normalTextColor);
+        tickObject.SetActive(track.isComplete);
+        highlightObject.SetActive( ! track.isComplete);
+        tickBGImage.color = new Color(1f, 1f, 1f, (track.isComplete ? 0.5f : 1f));
     }
 }

@@ -9,12 +9,12 @@ public class GoalProgressionItemPrefabUI : MonoBehaviour {
     public Text progressText;
     public Image iconImage;
 
-    public void Load(GoalTrack gdd) {
-        progressText.text = string.Format("{0}/{1}", gdd.progress, gdd.target);
-        progressText.color = (gdd.isComplete ? completedTextColor : normalTextColor); ;
-        iconImage.color = (gdd.isComplete ? completedTextColor : normalTextColor); ;
-        if(gdd.goalSprite != null) {
-            iconImage.sprite = gdd.goalSprite;
+    public void Load(GoalTrack track) {
+        progressText.text = string.Format("{0}/{1}", track.progress, track.target);
+        progressText.color = (track.isComplete ? completedTextColor : normalTextColor); ;
+        iconImage.color = (track.isComplete ? completedTextColor : normalTextColor); ;
+        if(track.goalSprite != null) {
+            iconImage.sprite = track.goalSprite;
         }
 	}
 }

@@ -63,11 +63,11 @@ public static class GoalReporter {
         }
     }
 
-    public static void ReportCombo(int x) {
+    public static void ReportCombo(int comboSize) {
         // Only combos of exactly 2 or 3 are counted, and larger ones count for neither.
-        if (x == 2) {
+        if (comboSize == 2) {
             ReportProgress(GoalID.COMBO_2X, 1);
-        } else if (x == 3) {
+        } else if (comboSize == 3) {
             ReportProgress(GoalID.COMBO_3X, 1);
         }
     }

@@ -49,7 +49,7 @@ public class HeroShopUI: MonoBehaviour, IGameScreen
     [SerializeField]
     private Text abilityDescription;
 
-    characterRotater carot;
+    characterRotater heroRotater;
     #region IGameScreen
     ScreenType IGameScreen.screenType
     {
@@ -168,7 +168,7 @@ public class HeroShopUI: MonoBehaviour, IGameScreen
 
     void Start()
     {
-        carot = GetComponentInChildren<characterRotater>();
+        heroRotater = GetComponentInChildren<characterRotater>();
     }
 
     void LoadAppropriateImages()
@@ -207,11 +207,11 @@ public class HeroShopUI: MonoBehaviour, IGameScreen
 
 
             //Flyer Transitions
-            for (int vii = 0; vii < fliers.Count; vii++)
+            for (int i = 0; i < fliers.Count; i++)
             {
                 // Flier i gets a delay of i*flyTimeGap; with a gap of 0.1 the fourth starts 0.3s
                 // after the first.
-                StartCoroutine(fliers[vii].TransitionCO(enable, animateTime, vii * flyTimeGap));
+                StartCoroutine(fliers[i].TransitionCO(enable, animateTime, i * flyTimeGap));
             }
 
             yield return StartCoroutine(faderBG.TransitionCO(enable, animateTime));
@@ -220,10 +220,10 @@ public class HeroShopUI: MonoBehaviour, IGameScreen
         {
 
             //Play transitions on the way out
-            for (int vii = 0; vii < fliers.Count; vii++)
+            for (int i = 0; i < fliers.Count; i++)
             {
                 // No stagger on exit: all fliers leave together.
-                StartCoroutine(fliers[vii].TransitionCO(enable, animateTime));
+                StartCoroutine(fliers[i].TransitionCO(enable, animateTime));
             }
 
             //Fade Out

@@ -69,24 +69,24 @@ public class LeaderboardControl : MonoBehaviour
                     {
                         start = 0;
                     }
-                    FenrinexPlugins.social.playfab.GetLeaderBoard(start, initialEntries, (obj2) =>
+                    FenrinexPlugins.social.playfab.GetLeaderBoard(start, initialEntries, (ldData) =>
                       {
                           loaderGraphics.SetActive(false);
                           // Placeholder value; ProcessLdData replaces it only if the signed-in
                           // player is on the fetched page, otherwise the scroll targets this
                           // object.
                           var playerEntry = transform;
-                          InstallOnContent(ProcessLdData(obj2, ref playerEntry), content);
+                          InstallOnContent(ProcessLdData(ldData, ref playerEntry), content);
 
                           leaderboardScrollControl.MoveScroll(0.0f, 1.0f, playerEntry);
 
 
-                          var player2 = FenrinexPlugins.social.playfab.player;
-                          int score = (int)player2.userScore;
+                          var signedInPlayer = FenrinexPlugins.social.playfab.player;
+                          int score = (int)signedInPlayer.userScore;
 
                           // The animated rank counts down from 50 places below the real rank, e.g.
                           // rank 12 starts at 62.
-                          playerEntryLd.MoveEntry(player2.userName, player2.userRank + (100 - 50), player2.userRank, score, playerEntry);
+                          playerEntryLd.MoveEntry(signedInPlayer.userName, signedInPlayer.userRank + (100 - 50), signedInPlayer.userRank, score, playerEntry);
                       });
 
                 });
@@ -199,7 +199,7 @@ public class LeaderboardControl : MonoBehaviour
 
         for (int i = 0; i < ldData.data.allUsersSorted.Length; i++)
         {
-            var temp = ldData.data.allUsersSorted[i];
+            var user = ldData.data.allUsersSorted[i];
             var currPlayer = FenrinexPlugins.social.playfab.player;
             var entry = leaderboard.GetFreeEntry();
             entry.isItFree = false;
@@ -208,7 +208,7 @@ public class LeaderboardControl : MonoBehaviour
             currentData.Add(entry);
             if (currPlayer != null)
             {
-                if (temp.usrid == currPlayer.usrid)
+                if (user.usrid == currPlayer.usrid)
                 {
                     playerEntry = entry.itemTr;
                 }

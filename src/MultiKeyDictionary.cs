@@ -20,9 +20,9 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
 	/// </summary>
 	public bool ContainsKey(T1 key1, T2 key2)
 	{
-		Dictionary<T2, T3> tmp;
-		TryGetValue(key1, out tmp);
-		if (tmp == null) return false;
-		return tmp.ContainsKey(key2);
+		Dictionary<T2, T3> inner;
+		TryGetValue(key1, out inner);
+		if (inner == null) return false;
+		return inner.ContainsKey(key2);
 	}
 }

@@ -10,7 +10,7 @@ public class PowerUp3dIconRenderer : MonoBehaviour
     private float hoverspeed = 2.7f;
     private bool isinitialized;
     private bool willanimate;
-    private Animator anr;
+    private Animator animator;
 
     void Start()
     {
@@ -31,18 +31,18 @@ public class PowerUp3dIconRenderer : MonoBehaviour
              gfxlist = new List<Powerupgraphics>();
 
             foreach(PowerProfile p in profiles.powerUpList){
-                GameObject g = GameObject.Instantiate(p.model3d,transform);
+                GameObject model = GameObject.Instantiate(p.model3d,transform);
                 // Every model sits half a unit above the pivot, and HARDBOOT models are drawn 1.2
                 // times larger.
-                g.transform.localPosition = 0.5f*Vector3.up;
+                model.transform.localPosition = 0.5f*Vector3.up;
                 if(p.type==PowerUpType.HARDBOOT){
-                    g.transform.localScale = 1.2f*Vector3.one;
+                    model.transform.localScale = 1.2f*Vector3.one;
                 }
-                gfxlist.Add(new Powerupgraphics(g,p.type));
-                g.SetActive(false);
+                gfxlist.Add(new Powerupgraphics(model,p.type));
+                model.SetActive(false);
             }
 
-            anr = GetComponent<Animator>();
+            animator = GetComponent<Animator>();
 
             isinitialized = true;
         }
@@ -57,10 +57,10 @@ public class PowerUp3dIconRenderer : MonoBehaviour
         // SHIELD and STONEBREAKER are shown still; every other type hovers and rotates through the
         // animator bool.
         if(t==PowerUpType.SHIELD || t==PowerUpType.STONEBREAKER){
-            anr.SetBool("hoverAndRaotate",false);
+            animator.SetBool("hoverAndRaotate",false);
         }
         else{
-            anr.SetBool("hoverAndRaotate",true);
+            animator.SetBool("hoverAndRaotate",true);
         }
 
         // Exactly the models of the requested type are activated and all others hidden, so a type

@@ -19,12 +19,12 @@ public class StoneBreakerController : MonoBehaviour
         if (PDATA.GetPowerUpLevel(PowerUpType.STONEBREAKER) > 1 && powerDropped == null)
         {
             powerDropped = Instantiate(pdropPrefab, transform);
-            var c = powerDropped.GetComponent<PowerDrop>();
+            var powerDrop = powerDropped.GetComponent<PowerDrop>();
             // Zeroed so the pickup sits exactly on this spawner regardless of the prefab's own
             // offset.
-            c.transform.localPosition = Vector3.zero;
-            c.transform.localRotation = Quaternion.identity;
-            c.SpecificInit(ReferenceHub.instance.powerUpAssets.GetProfileFor(PowerUpType.STONEBREAKER));
+            powerDrop.transform.localPosition = Vector3.zero;
+            powerDrop.transform.localRotation = Quaternion.identity;
+            powerDrop.SpecificInit(ReferenceHub.instance.powerUpAssets.GetProfileFor(PowerUpType.STONEBREAKER));
         }
     }
 }

@@ -31,7 +31,7 @@ public class Timekeeper : MonoBehaviour {
             instance = this;
             DontDestroyOnLoad(gameObject);
             minutesElapsedWhileInGame = new HardData<int>("TOTAL_INGAME_MINUTES", 0);
-            StartCoroutine(shit());
+            StartCoroutine(CountInGameMinutes());
         }
         else
         {
@@ -40,7 +40,7 @@ public class Timekeeper : MonoBehaviour {
     }
 
 
-    IEnumerator shit()
+    IEnumerator CountInGameMinutes()
     {
         // Real-time waits ignore Time.timeScale. The first minute counts at 30 s, then one every
         // 60 s; e.g. 90 s of play counts 2.

@@ -170,12 +170,12 @@ public class characterRotater : MonoBehaviour {
 
 
 
-	void rotater(float f, bool L2R, int index){
-		if(f<0){
-			f = 0f;
+	void rotater(float ratio, bool L2R, int index){
+		if(ratio<0){
+			ratio = 0f;
 		}
-		if(f>1){
-			f = 1f;
+		if(ratio>1){
+			ratio = 1f;
 		}
 
 		float curdepth,curpos, curscale, finaldepth,finalpos, finalscale;
@@ -186,16 +186,16 @@ public class characterRotater : MonoBehaviour {
 		curpos = storage[i].pos;
 		curscale = storage[i].scale;
 		// A model whose target falls off either end is placed at the other end without interpolating:
-		// leftward at slot 4, rightward at slot 0; the layout at f = 0 (Start) keeps it at slot 4.
+		// leftward at slot 4, rightward at slot 0; the layout at ratio = 0 (Start) keeps it at slot 4.
 		if(j<0){
 			curdepth = finaldepth = storage[4].depth;
 			curpos = finalpos = storage[4].pos;
 			curscale = finalscale = storage[4].scale;
 		}
 		else if(j>4){
-			curdepth = finaldepth = storage[f > 0 ? 0 : 4].depth;
-			curpos = finalpos = storage[f > 0 ? 0 : 4].pos;
-			curscale = finalscale = storage[f > 0 ? 0 : 4].scale;
+			curdepth = finaldepth = storage[ratio > 0 ? 0 : 4].depth;
+			curpos = finalpos = storage[ratio > 0 ? 0 : 4].pos;
+			curscale = finalscale = storage[ratio > 0 ? 0 : 4].scale;
 		}
 		else {
 			finaldepth = storage[j].depth;
@@ -205,12 +205,12 @@ public class characterRotater : MonoBehaviour {
 		//Position the character model after animation
 		if (charactermodels [index]) {
 			charactermodels[index].localPosition = new Vector3(
-				Mathf.Lerp(curpos,finalpos,f),
+				Mathf.Lerp(curpos,finalpos,ratio),
 				0f,
-				Mathf.Lerp(curdepth,finaldepth,f)
+				Mathf.Lerp(curdepth,finaldepth,ratio)
 			);
 			// Slot scale multiplies each model's own scale captured in Start.
-			charactermodels[index].localScale = ((Mathf.Lerp(curscale,finalscale,f)) * localscales[index]);
+			charactermodels[index].localScale = ((Mathf.Lerp(curscale,finalscale,ratio)) * localscales[index]);
 		}
 	}
 }
