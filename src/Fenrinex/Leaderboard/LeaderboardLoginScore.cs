@@ -66,12 +66,12 @@ public class LeaderboardLoginScore : MonoBehaviour
     /// </summary>
     public void SaveScore(int score, Action<bool> OnSave)
     {
-        FenrinexPlugins.social.playfab.SetCoinsOfThisPlayer(score, obj2 =>
+        FenrinexPlugins.social.playfab.SetCoinsOfThisPlayer(score, result =>
         {
-            Debug.Log(score + " coin has been set? " + obj2.success + " any error? " + obj2.errorMsgIfAny);
+            Debug.Log(score + " coin has been set? " + result.success + " any error? " + result.errorMsgIfAny);
             if (OnSave != null)
             {
-                OnSave(obj2.success);
+                OnSave(result.success);
             }
         });
 

@@ -68,11 +68,11 @@ namespace Fenrinex.Leaderboard {
 
         private void Update() {
 			if (willMoveScroll) {
-				Vector3 temp = new Vector3(scroll.verticalNormalizedPosition, 0, 0);
+				Vector3 scrollPos = new Vector3(scroll.verticalNormalizedPosition, 0, 0);
 				// Once the remaining distance falls under 15% of the distance at the start of the
 				// move, switch once to the slowing phase; willDecel keeps this from re-arming
 				// every frame.
-				if (Vector3.Distance(temp, target) < 0.15f * initialDist && !willDecel) {
+				if (Vector3.Distance(scrollPos, target) < 0.15f * initialDist && !willDecel) {
 					willDecel = true;
 					u = scrollSpeed;
 					t = v = 0;
@@ -83,22 +83,22 @@ namespace Fenrinex.Leaderboard {
 					// Speed eases from scrollSpeed to a third of it over one second of decel time,
 					// e.g. speed 1 gives 0.5 after half a second.
 					v = Mathf.Lerp(u, u / 3f, t);
-					temp = Vector3.MoveTowards(temp, target, v * Time.deltaTime);
+					scrollPos = Vector3.MoveTowards(scrollPos, target, v * Time.deltaTime);
 				}
 				else
-					temp = Vector3.MoveTowards(temp, target, scrollSpeed * Time.deltaTime);
+					scrollPos = Vector3.MoveTowards(scrollPos, target, scrollSpeed * Time.deltaTime);
 
 				// Snap onto the target inside 0.001 so MoveTowards never leaves the scroll
 				// creeping by tiny steps.
-				if (Vector3.Distance(temp, target) < 0.001f) {
-                    temp = target;
+				if (Vector3.Distance(scrollPos, target) < 0.001f) {
+                    scrollPos = target;
 					scroll.verticalNormalizedPosition = target.x;
 					willMoveScroll = false;
 					t = v = u = 0;
 					willDecel = false;
 				}
 
-				scroll.verticalNormalizedPosition = temp.x;
+				scroll.verticalNormalizedPosition = scrollPos.x;
 			}
 
 			// ScrollRect elasticity can push normalized positions outside 0..1, so both axes are
@@ -133,7 +133,7 @@ namespace Fenrinex.Leaderboard {
 			// fromPosition is not seen.
 			ldUI.SetActive(false);
             playerEntryPlaceholderUI.SetActive(false);
-			StartCoroutine(KeepSettingForSeconds(0.1f));
+			StartCoroutine(StartMoveAfterDelay(0.1f));
 		}
 		#endregion
 
@@ -142,8 +142,8 @@ namespace Fenrinex.Leaderboard {
 		/// After the real-time delay (not affected by timeScale) the start position is set again
 		/// and the move begins, with the placeholder standing in for the player row.
 		/// </summary>
-		System.Collections.IEnumerator KeepSettingForSeconds(float setTime) {
-			yield return new WaitForSecondsRealtime(setTime);
+		System.Collections.IEnumerator StartMoveAfterDelay(float delay) {
+			yield return new WaitForSecondsRealtime(delay);
 
 			scroll.verticalNormalizedPosition = fromPos;
 			willMoveScroll = true;

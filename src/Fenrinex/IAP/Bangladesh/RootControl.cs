@@ -93,8 +93,8 @@ namespace Fenrinex.IAP.Bangladesh
 
             BangladeshIAPSystem.SetSystem(IAPSystemType.ROBI);
 
-            IAP_Deshi_SuccessOrClick_Label rLabel = IapUtility.GetAnalyticsLabelFor(InAppPurchaseSystem.CurrentlyRequestedProductID, InAppPurchaseSystem.CurrentlySelectedProductsOrigin);
-            CyneDorAnalyticsHandler.ReportIAP_Deshi_SuccessOrClick(IAP_Deshi_Category.ROBI, IAP_Deshi_Action.Click, rLabel);
+            IAP_Deshi_SuccessOrClick_Label label = IapUtility.GetAnalyticsLabelFor(InAppPurchaseSystem.CurrentlyRequestedProductID, InAppPurchaseSystem.CurrentlySelectedProductsOrigin);
+            CyneDorAnalyticsHandler.ReportIAP_Deshi_SuccessOrClick(IAP_Deshi_Category.ROBI, IAP_Deshi_Action.Click, label);
         }
 
         private void OpenGPFlow()
@@ -102,8 +102,8 @@ namespace Fenrinex.IAP.Bangladesh
             GPSystem.OpenGPFlow();
 
             BangladeshIAPSystem.SetSystem(IAPSystemType.GP);
-            IAP_Deshi_SuccessOrClick_Label rLabel = IapUtility.GetAnalyticsLabelFor(InAppPurchaseSystem.CurrentlyRequestedProductID, InAppPurchaseSystem.CurrentlySelectedProductsOrigin);
-            CyneDorAnalyticsHandler.ReportIAP_Deshi_SuccessOrClick(IAP_Deshi_Category.GP, IAP_Deshi_Action.Click, rLabel);
+            IAP_Deshi_SuccessOrClick_Label label = IapUtility.GetAnalyticsLabelFor(InAppPurchaseSystem.CurrentlyRequestedProductID, InAppPurchaseSystem.CurrentlySelectedProductsOrigin);
+            CyneDorAnalyticsHandler.ReportIAP_Deshi_SuccessOrClick(IAP_Deshi_Category.GP, IAP_Deshi_Action.Click, label);
         }
 
         private void OpenBkasFlow()

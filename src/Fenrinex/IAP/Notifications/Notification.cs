@@ -40,14 +40,14 @@ namespace Fenrinex.IAP.Notifications
             {
                 for (int i = 0; i < this.triggers.Length; i++)
                 {
-                    var inputBarEntry = new EventTrigger.Entry();
-                    inputBarEntry.eventID = EventTriggerType.PointerClick;
-                    inputBarEntry.callback.AddListener((clickData) =>
+                    var triggerEntry = new EventTrigger.Entry();
+                    triggerEntry.eventID = EventTriggerType.PointerClick;
+                    triggerEntry.callback.AddListener((clickData) =>
                     {
                         CloseNotification();
                     });
 
-                    this.triggers[i].triggers.Add(inputBarEntry);
+                    this.triggers[i].triggers.Add(triggerEntry);
                 }
             }
         }
@@ -100,10 +100,10 @@ namespace Fenrinex.IAP.Notifications
 
         internal static void ResetAll()
         {
-            Notification[] gList = GameObject.FindObjectsOfType<Notification>();
-            for (int i = 0; i < gList.Length; i++)
+            Notification[] notifications = GameObject.FindObjectsOfType<Notification>();
+            for (int i = 0; i < notifications.Length; i++)
             {
-                gList[i].ResetScript();
+                notifications[i].ResetScript();
             }
         }
 

@@ -432,7 +432,7 @@ namespace Fenrinex.NativePlugins.InternalDoNotMessup
         /// </summary>
         private void ProcessLD(List<PlayerLeaderboardEntry> entryList, ref int fromRank, ref int toRank, ref LeaderboardData ld)
         {
-            var temp = new List<LeaderboardUser>();
+            var users = new List<LeaderboardUser>();
 
             fromRank = -1;
             toRank = -1;
@@ -467,14 +467,14 @@ namespace Fenrinex.NativePlugins.InternalDoNotMessup
                 }
 
 
-                temp.Add(eachUser);
+                users.Add(eachUser);
             }
 
             // Relies on LeaderboardUser's own comparison. The sorted order can differ from the
             // input order used to set fromRank and toRank.
-            temp.Sort();
+            users.Sort();
 
-            ld.allUsersSorted = temp.ToArray();
+            ld.allUsersSorted = users.ToArray();
 
         }
 

@@ -32,13 +32,13 @@ namespace Fenrinex.NativePlugins.Test
                     foreach (Transform old in content.transform) Destroy(old.gameObject);
                     for (int index = 0; index < acData.Length; index++)
                     {
-                        AchievementData tempAch = acData[index];
-                        Transform temp = Instantiate(achievementPrefab, achievementPrefab.position, achievementPrefab.rotation);
-                        temp.gameObject.name = "ach_" + index;
-                        temp.GetComponent<Test_Global_AchievementView>().Set(tempAch);
+                        AchievementData achievementData = acData[index];
+                        Transform row = Instantiate(achievementPrefab, achievementPrefab.position, achievementPrefab.rotation);
+                        row.gameObject.name = "ach_" + index;
+                        row.GetComponent<Test_Global_AchievementView>().Set(achievementData);
                         // Passing true keeps the prefab's world position rather than its local
                         // layout.
-                        temp.SetParent(content.transform, true);
+                        row.SetParent(content.transform, true);
                     }
                     // On an empty array the loop adds nothing but the button and panel are still
                     // restored.

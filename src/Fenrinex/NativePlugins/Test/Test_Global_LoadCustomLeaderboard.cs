@@ -46,14 +46,14 @@ namespace Fenrinex.NativePlugins.Test
                     foreach (Transform old in content.transform) Destroy(old.gameObject);
                     for (int index = 0; index < ldData.allUsersSorted.Length; index++)
                     {
-                        LeaderboardUser tempLD = ldData.allUsersSorted[index];
-                        Transform temp = Instantiate(leaderIDprefab, leaderIDprefab.position, leaderIDprefab.rotation);
+                        LeaderboardUser user = ldData.allUsersSorted[index];
+                        Transform row = Instantiate(leaderIDprefab, leaderIDprefab.position, leaderIDprefab.rotation);
                         // Rows are named by rank, so equal ranks give duplicate object names.
-                        temp.gameObject.name = tempLD.userRank + "";
-                        temp.GetComponent<Test_Global_LeaderboardView>().Set(tempLD.usrid, tempLD.userRank + "", tempLD.userImage, tempLD.userName, tempLD.userFormattedScore);
+                        row.gameObject.name = user.userRank + "";
+                        row.GetComponent<Test_Global_LeaderboardView>().Set(user.usrid, user.userRank + "", user.userImage, user.userName, user.userFormattedScore);
                         // Passing true keeps world position, so the rows take the prefab's
                         // placement, not the content's local layout.
-                        temp.SetParent(content.transform, true);
+                        row.SetParent(content.transform, true);
                     }
                     leaderboard.SetActive(true);
                 });

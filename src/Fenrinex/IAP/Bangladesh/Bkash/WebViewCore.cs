@@ -65,7 +65,7 @@ namespace Fenrinex.IAP.Bangladesh.Bkash
             webViewObject.Init(msg => OnJsLoaded(msg),
                                false,
                                string.Empty,
-                               httpErr => OnErrorFromWeb(httpErr),
+                               error => OnErrorFromWeb(error),
                                null,
                                pageLoaded => OnCompletePageLoading(pageLoaded),
                                true,
@@ -110,13 +110,13 @@ namespace Fenrinex.IAP.Bangladesh.Bkash
                 CloseView(false);
             }
 
-            string ajs;
+            string bridgeScript;
 
             // Both scripts prefer the WebKit message handler; otherwise they pass messages through
             // a "unity:" URL, via a throwaway iframe or by navigating the page itself.
             if (willUseIframe)
             {
-                ajs = @"
+                bridgeScript = @"
                   if (window && window.webkit && window.webkit.messageHandlers && window.webkit.messageHandlers.unityControl) {
                     window.Unity = {
                       call: function(msg) {
@@ -138,7 +138,7 @@ namespace Fenrinex.IAP.Bangladesh.Bkash
             }
             else
             {
-                ajs = @"
+                bridgeScript = @"
                   if (window && window.webkit && window.webkit.messageHandlers && window.webkit.messageHandlers.unityControl) {
                     window.Unity = {
                       call: function(msg) {
@@ -155,7 +155,7 @@ namespace Fenrinex.IAP.Bangladesh.Bkash
                 ";
             }
 
-            webViewObject.EvaluateJS(ajs);
+            webViewObject.EvaluateJS(bridgeScript);
             // Sends the user agent back through the bridge just installed, so it must follow the
             // script above.
             webViewObject.EvaluateJS("Unity.call('ua=' + navigator.userAgent)");
@@ -183,8 +183,8 @@ namespace Fenrinex.IAP.Bangladesh.Bkash
             Debug.LogWarning("frame width: " + viewArea_adjusted.width + " and height: " + viewArea_adjusted.height + " rect x: " + viewArea_adjusted.x + " and rect y: " + viewArea_adjusted.y);
             // The top margin is the screen height divided by screenTopFactor, for example 1920 / 4
             // = 480 pixels, leaving room for UI above the view.
-            float halfScreen = (Screen.height / screenTopFactor);
-            webViewObject.SetMargins(5, (int)(halfScreen), 5, 5);
+            float topMargin = (Screen.height / screenTopFactor);
+            webViewObject.SetMargins(5, (int)(topMargin), 5, 5);
             webViewObject.SetVisibility(true);
             // Only spaces are escaped; other characters in the URL pass through unchanged.
             webViewObject.LoadURL(urlToOpen.Replace(" ", "%20"));

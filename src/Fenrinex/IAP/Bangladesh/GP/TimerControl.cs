@@ -157,9 +157,9 @@ namespace Fenrinex.IAP.Bangladesh.GP
                 time -= Time.unscaledDeltaTime;
                 // Counts half-second steps, so odd steps turn red and the colour changes every 0.5
                 // s.
-                int number = (int)(time / 0.5);
+                int halfSecondSteps = (int)(time / 0.5);
 
-                instance.timerText.color = (number % 2 == 1) ? Color.red : instance.originalColor;
+                instance.timerText.color = (halfSecondSteps % 2 == 1) ? Color.red : instance.originalColor;
 
                 yield return null;
             }
