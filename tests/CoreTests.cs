@@ -247,7 +247,7 @@ public class CoreTests
         Host.Click("OpenMarketButton");
         Host.Run(0.5f);
         Assert.True(Shown("GoalsUI.rewardClaimButton"));
-        Assert.Equal(GoalItemPrefabUI_Completed(), TestKit.Get<Text>("GoalsUI.detailItems.2.description").color);
+        Assert.Equal(CompletedTextColor(), TestKit.Get<Text>("GoalsUI.detailItems.2.description").color);
         Assert.True(Host.Click("GoalsUI.rewardClaimButton"));
         Host.Run(1.5f);
         Assert.Equal(50, PlayerManager.GetFireflyBalance());
@@ -256,7 +256,7 @@ public class CoreTests
         Assert.False(Shown("GoalsUI.rewardClaimRoot"));
     }
 
-    static Color GoalItemPrefabUI_Completed() => TestKit.Get<GoalItemPrefabUI>("GoalsUI.detailItems.2").completedTextColor;
+    static Color CompletedTextColor() => TestKit.Get<GoalItemPrefabUI>("GoalsUI.detailItems.2").completedTextColor;
 
     [Fact]
     public void Goals_AfterThirteenSetsTheDetailsSayCompleted()

@@ -17,7 +17,7 @@ public class PurchaseTests
 {
     static PurchaseServerStandIn Server => PurchaseServerStandIn.Start();
     /// <summary>Game seconds to wait for an answer of the purchase server (each in-flight frame also waits in real time).</summary>
-    const float Net = 30;
+    const float ServerWaitSeconds = 30;
 
     /// <summary>A new start of the program with the store in that currency and the market screen open; the
     /// statics the purchase scripts keep are as a new process has them.</summary>
@@ -57,7 +57,7 @@ public class PurchaseTests
         Assert.True(Host.Type("GPSystemUILinker.phoneNumberField", phone));
         Assert.True(Host.Click("GPSystemUILinker.purchaseViewProceedBtn"));
         Assert.True(Shows("AllViewControl.OTP_viewObjects_GP"));
-        Assert.True(Host.RunUntil(() => Notice == "Number successful! Wait for OTP.", Net));
+        Assert.True(Host.RunUntil(() => Notice == "Number successful! Wait for OTP.", ServerWaitSeconds));
         return TestKit.Logs.Last(l => l.Contains("SMS to " + phone)).Split(' ').Last();
     }
 
@@ -94,7 +94,7 @@ public class PurchaseTests
         Launch(keepSave: true);
         Host.Run(1.8f);
         Assert.Equal(0, Requests("func=PendingPurchase&transactionID=" + id));
-        Assert.True(Host.RunUntil(() => Requests("func=PendingPurchase&transactionID=" + id) == 1, Net));
+        Assert.True(Host.RunUntil(() => Requests("func=PendingPurchase&transactionID=" + id) == 1, ServerWaitSeconds));
     }
 
     [Fact]
@@ -154,12 +154,12 @@ public class PurchaseTests
 
         string pin = GpToPin("01712345678");
         EnterPin(((int.Parse(pin) + 1) % 10000).ToString("0000"));
-        Assert.True(Host.RunUntil(() => Notice == "Wrong OTP!", Net));
+        Assert.True(Host.RunUntil(() => Notice == "Wrong OTP!", ServerWaitSeconds));
         Host.Run(3.5f);
         Assert.True(Shows("AllViewControl.OTP_viewObjects_GP"));
 
         EnterPin(pin);
-        Assert.True(Host.RunUntil(() => Notice == "Your balance apprears to be low!", Net));
+        Assert.True(Host.RunUntil(() => Notice == "Your balance apprears to be low!", ServerWaitSeconds));
         Host.Run(3.5f);
         Assert.False(Shows("AllViewControl.OTP_viewObjects_GP"));
         Assert.False(Shows("AllViewControl.purchaseViewObjects_GP"));
@@ -176,7 +176,7 @@ public class PurchaseTests
         Assert.True(Host.Click("RootControl.GP_flowBtn"));
         Assert.True(Host.Type("GPSystemUILinker.phoneNumberField", "017-1234567"));
         Assert.True(Host.Click("GPSystemUILinker.purchaseViewProceedBtn"));
-        Assert.True(Host.RunUntil(() => Notice == "Invalid number", Net));
+        Assert.True(Host.RunUntil(() => Notice == "Invalid number", ServerWaitSeconds));
         Assert.True(Host.Click("Notification.backBtn"));
         Assert.True(Host.Click("GPSystemUILinker.purchaseViewBackBtn"));
         GpToPin("01787654321");
@@ -205,7 +205,7 @@ public class PurchaseTests
         Assert.Equal("Enter a valid Number!", TextOf("PhoneNumberView.phoneNumInstructionText"));
         Assert.True(Host.Type("PhoneNumberView.phoneNumberField", "01612345678"));
         Assert.True(Host.Click("PhoneNumberView.purchaseViewProceedBtn"));
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.smsInstructionView_Robi"), Net));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.smsInstructionView_Robi"), ServerWaitSeconds));
         Assert.Equal("MAD 01612345678", TextOf("PhoneNumberView.instructionViewSMSText"));
         Assert.True(Host.Click("InstructionView.instructionViewSMS_Btn"));
         Assert.Contains("Application.OpenURL: sms:21213?body=MAD%2001612345678", TestKit.Logs);
@@ -213,17 +213,17 @@ public class PurchaseTests
         int checks = Requests("CheckRegistration&phoneNumber=01612345678");
         Host.Run(1.5f);
         Assert.Equal(checks, Requests("CheckRegistration&phoneNumber=01612345678"));
-        Assert.True(Host.RunUntil(() => Requests("CheckRegistration&phoneNumber=01612345678") > checks, Net));
+        Assert.True(Host.RunUntil(() => Requests("CheckRegistration&phoneNumber=01612345678") > checks, ServerWaitSeconds));
         Server.Register("01612345678");
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), Net));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), ServerWaitSeconds));
         Assert.Equal("25", TextOf("AllViewControl.gemheartNumberTexts.Robi"));
         Assert.True(Host.Click("PromptView.promptViewNoBtn"));
         Assert.True(Shows("AllViewControl.phoneNumInputView_Robi"));
 
         Assert.True(Host.Click("PhoneNumberView.purchaseViewProceedBtn"));
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), Net));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), ServerWaitSeconds));
         Assert.True(Host.Click("PromptView.promptViewYesBtn"));
-        Assert.True(Host.RunUntil(() => Notice == "Your balance apprears to be low!", Net));
+        Assert.True(Host.RunUntil(() => Notice == "Your balance apprears to be low!", ServerWaitSeconds));
         Host.Run(3.5f);
         Assert.False(Shows("AllViewControl.promptView_Robi"));
         Assert.Equal(gems, Gems);
@@ -231,9 +231,9 @@ public class PurchaseTests
         // A new purchase with another, unregistered number is checked until it registers too.
         Buy(25);
         RobiToCheck("01687654321");
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.smsInstructionView_Robi"), Net));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.smsInstructionView_Robi"), ServerWaitSeconds));
         Server.Register("01687654321");
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), Net));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), ServerWaitSeconds));
     }
 
     [Fact]
@@ -243,9 +243,9 @@ public class PurchaseTests
         int gems = Gems;
         Buy(60);
         Assert.True(Host.Click("RootControl.bkashFlowBtn"));
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.bkashWebView"), Net));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.bkashWebView"), ServerWaitSeconds));
         string id = Server.Requests.Last(r => r.Contains("RequestPurchase")).Split("transactionID=")[1].Split('&')[0];
-        Assert.True(Host.RunUntil(() => Notice == "Could not purchase through bkash", Net));
+        Assert.True(Host.RunUntil(() => Notice == "Could not purchase through bkash", ServerWaitSeconds));
         Assert.Equal(10, Requests("func=PaymentStatus&transactionID=" + id));
         Host.Run(3.5f);
         Assert.False(Shows("AllViewControl.bkashWebView"));
@@ -253,18 +253,18 @@ public class PurchaseTests
 
         Buy(60);
         Assert.True(Host.Click("RootControl.bkashFlowBtn"));
-        Assert.True(Host.RunUntil(() => Shows("AllViewControl.bkashWebView"), Net));
+        Assert.True(Host.RunUntil(() => Shows("AllViewControl.bkashWebView"), ServerWaitSeconds));
         Assert.True(Host.Click("WebViewCore.cancelBtn"));
         Host.Frame();
         Assert.Equal("Could not purchase through bkash", Notice);
         // The cancel's failure can be reported twice, and the second notice starts its timer again.
-        Assert.True(Host.RunUntil(() => Notice == null && !Shows("AllViewControl.bkashWebView"), Net));
+        Assert.True(Host.RunUntil(() => Notice == null && !Shows("AllViewControl.bkashWebView"), ServerWaitSeconds));
         Assert.Equal(gems, Gems);
 
         GlobalSettings.PurchaseServerUrl = Server.Url + "/unreachable";
         Buy(60);
         Assert.True(Host.Click("RootControl.bkashFlowBtn"));
-        Assert.True(Host.RunUntil(() => Notice == "Could not get pay info! Try again!!", Net));
+        Assert.True(Host.RunUntil(() => Notice == "Could not get pay info! Try again!!", ServerWaitSeconds));
         Assert.False(Shows("WebViewControl.loader"));
     }
 
@@ -287,18 +287,18 @@ public class PurchaseTests
             Server.Register("01898765432");
             Server.Approve("01898765432");
             RobiToCheck("01898765432");
-            Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), Net));
+            Assert.True(Host.RunUntil(() => Shows("AllViewControl.promptView_Robi"), ServerWaitSeconds));
             Assert.True(Host.Click("PromptView.promptViewYesBtn"));
         }
         else
         {
             int asked = Requests("RequestPurchase");
             Assert.True(Host.Click("RootControl.bkashFlowBtn"));
-            Assert.True(Host.RunUntil(() => Requests("RequestPurchase") > asked, Net));
+            Assert.True(Host.RunUntil(() => Requests("RequestPurchase") > asked, ServerWaitSeconds));
             Server.Approve(Server.Requests.Last(r => r.Contains("RequestPurchase")).Split("transactionID=")[1].Split('&')[0]);
         }
-        Assert.True(Host.RunUntil(() => Notice == "Congratulations! Purchase successful!", Net));
-        Assert.True(Host.RunUntil(() => Requests("func=ConfirmPurchase") > confirms, Net));
+        Assert.True(Host.RunUntil(() => Notice == "Congratulations! Purchase successful!", ServerWaitSeconds));
+        Assert.True(Host.RunUntil(() => Requests("func=ConfirmPurchase") > confirms, ServerWaitSeconds));
         Host.Run(2.5f);
         Assert.Equal(gems + pack, Gems);
         Assert.Contains(TestKit.Logs, l => l.Contains("iap_" + flow + " / Success"));
@@ -316,8 +316,8 @@ public class PurchaseTests
         Server.Approve(unconfirmed);
 
         Launch(keepSave: true);
-        Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + paid) == 1 && Requests("ConfirmPurchase&transactionID=" + unconfirmed) == 1, Net));
-        Assert.True(Host.RunUntil(() => TestKit.Logs.Any(l => l.StartsWith("pending purchase server response") && l.Contains(unpaid)), Net));
+        Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + paid) == 1 && Requests("ConfirmPurchase&transactionID=" + unconfirmed) == 1, ServerWaitSeconds));
+        Assert.True(Host.RunUntil(() => TestKit.Logs.Any(l => l.StartsWith("pending purchase server response") && l.Contains(unpaid)), ServerWaitSeconds));
         Assert.Equal(TransactionState.SentToServer, new Transaction(unpaid).State);
         Assert.Equal(gems + 25, Gems);
         Assert.Equal(0, Requests("ConfirmPurchase&transactionID=" + unpaid));
@@ -327,7 +327,7 @@ public class PurchaseTests
         Launch(keepSave: true);
         Assert.False(PlayerPrefs.HasKey(paid + TransactionUtility.GetIDKeySign()));
         Assert.False(PlayerPrefs.HasKey(unconfirmed + TransactionUtility.GetIDKeySign()));
-        Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + unpaid) == 1, Net));
+        Assert.True(Host.RunUntil(() => Requests("ConfirmPurchase&transactionID=" + unpaid) == 1, ServerWaitSeconds));
         Assert.Equal(gems + 25 + 60, Gems);
     }
 

@@ -13,7 +13,7 @@ using Xunit;
 
 public class SocialTests
 {
-    static Text T(string name) => TestKit.Get<Text>(name);
+    static Text GetText(string name) => TestKit.Get<Text>(name);
 
     static bool Active(string name) => Host.Find(name).activeInHierarchy;
 
@@ -44,8 +44,8 @@ public class SocialTests
 
         Assert.False(Active("RewardBox"));
         Assert.Equal(HeroState.INGAME, PlayerManager.heroState);
-        Assert.Equal("10", T("DailyRewardAnimator.gemtext").text);
-        Assert.Equal("100", T("DailyRewardAnimator.flytext").text);
+        Assert.Equal("10", GetText("DailyRewardAnimator.gemtext").text);
+        Assert.Equal("100", GetText("DailyRewardAnimator.flytext").text);
         Assert.True(Active("DailyRewardAnimator.card_flies"));
         Assert.True(PlayerPrefs.HasKey("LAST_CLAIM_DATE_DAILYREWARD"));
         Assert.Equal(2, TestKit.Logs.Count(l => l.StartsWith("Notification 1 scheduled")));
@@ -80,11 +80,11 @@ public class SocialTests
     {
         TestKit.Start("game");
         Host.Click("FBShareControl.fbBtn");
-        Assert.Equal("Share on FB and get 5 gems?", T("SimpleMessageManager.bodyText").text);
+        Assert.Equal("Share on FB and get 5 gems?", GetText("SimpleMessageManager.bodyText").text);
         Host.Click("SimpleMessageManager.mainButton");
         Host.Run(2f);
 
-        Assert.Equal("5", T("DailyRewardAnimator.gemtext").text);
+        Assert.Equal("5", GetText("DailyRewardAnimator.gemtext").text);
         Assert.False(Active("DailyRewardAnimator.card_flies"));
         Assert.False(Active("FBShareControl"));
         Host.Click("DailyRewardAnimator.endbtn");
@@ -141,7 +141,7 @@ public class SocialTests
         Host.Click("LeaderboardControl.leaderboardBtn");
         Assert.Equal(new[] { "No.4 P9 900", "No.5 P8 800", "No.6 P7 700", "No.7 " + FacebookStandIn.FirstName + " 650", "No.8 P6 600" }, Rows().Take(5));
         Assert.Equal(10, Rows().Length);
-        Host.RunUntil(() => T("LeaderboardPlayerEntryAnimation.rankTXT").text == "No.7", 5f);
+        Host.RunUntil(() => GetText("LeaderboardPlayerEntryAnimation.rankTXT").text == "No.7", 5f);
 
         Assert.Equal(1f, TestKit.Get<ScrollRect>("LeaderboardScrollAnimation").verticalNormalizedPosition);
         Assert.Equal(new Color(1, 0.8f, 0.2f), Host.Find(FacebookStandIn.FirstName).GetComponent<ScoreRecord>().Banner.color);
@@ -327,9 +327,9 @@ public class SocialTests
         if (field != null) Host.Type(screen + "." + field, "1234");
         FacebookStandIn.FailNextDialog("dialog error");
         Host.Click(screen + "." + button);
-        Assert.Equal("dialog error", T(screen + ".logView").text);
+        Assert.Equal("dialog error", GetText(screen + ".logView").text);
         Host.Click(screen + "." + button);
-        Assert.Equal(success, T(screen + ".logView").text);
+        Assert.Equal(success, GetText(screen + ".logView").text);
         Assert.True(TestKit.Get<Button>(screen + "." + button).interactable);
     }
 
@@ -339,8 +339,8 @@ public class SocialTests
         TestKit.Start("plugins");
         Host.Click("Test_FB_ParticularFriend_AppRequest.particularFriendAppRequestBtn");
         Host.Click("Test_FB_PostStatus.postStatusBtn");
-        Assert.Equal("invalid recipient id", T("Test_FB_ParticularFriend_AppRequest.logView").text);
-        Assert.Equal("(#100) Missing message or attachment", T("Test_FB_PostStatus.logView").text);
+        Assert.Equal("invalid recipient id", GetText("Test_FB_ParticularFriend_AppRequest.logView").text);
+        Assert.Equal("(#100) Missing message or attachment", GetText("Test_FB_PostStatus.logView").text);
     }
 
     [Fact]
@@ -348,16 +348,16 @@ public class SocialTests
     {
         TestKit.Start("plugins");
         Host.Click("Test_Global_AddScoreToLeaderboard.addScoreBtn");
-        Assert.Equal("score push failure!", T("Test_Global_AddScoreToLeaderboard.logView").text);
+        Assert.Equal("score push failure!", GetText("Test_Global_AddScoreToLeaderboard.logView").text);
         Assert.True(Host.Click("Test_Global_LoadCustomLeaderboard.showCustomLeaderboardBtn"));
         Assert.Contains("'ldData' is null. This means callback says that the leaderboard data is null.", TestKit.Logs);
         Host.Click("Test_Global_Signin.signinBtn");
-        Assert.Equal("Signin success!", T("Test_Global_Signin.logView").text);
+        Assert.Equal("Signin success!", GetText("Test_Global_Signin.logView").text);
         Host.Click("Test_Global_GetUserScore.getUserScoreBtn");
-        Assert.Equal("User's score is: none", T("Test_Global_GetUserScore.logView").text);
+        Assert.Equal("User's score is: none", GetText("Test_Global_GetUserScore.logView").text);
         Host.Click("Test_Global_AddScoreToLeaderboard.addScoreBtn");
         Host.Click("Test_Global_GetUserScore.getUserScoreBtn");
-        Assert.Equal("User's score is: 1", T("Test_Global_GetUserScore.logView").text);
+        Assert.Equal("User's score is: 1", GetText("Test_Global_GetUserScore.logView").text);
 
         Assert.False(Active("Test_Global_LoadCustomLeaderboard.leaderboard"));
         Assert.True(Host.Click("Test_Global_LoadCustomLeaderboard.showCustomLeaderboardBtn"));
@@ -369,7 +369,7 @@ public class SocialTests
         Host.Click("Test_Global_UnlockAchievement.unlockAchievementBtn");
         Host.Click("Test_Global_UnlockIncrementalAchievement.unlockBtn");
         Host.Click("Test_Global_UnlockIncrementalAchievement.unlockBtn");
-        Assert.Equal("incremental achievement succeed by 20%!", T("Test_Global_UnlockIncrementalAchievement.logView").text);
+        Assert.Equal("incremental achievement succeed by 20%!", GetText("Test_Global_UnlockIncrementalAchievement.logView").text);
         Host.Click("Test_Global_LoadCustomAchievement.showCustomAchievementBtn");
         Assert.True(Active("Test_Global_LoadCustomAchievement.achievement"));
         Assert.True(Child(Host.Find("ach_0"), "Test_Global_AchievementView.tick").activeSelf);
@@ -394,11 +394,11 @@ public class SocialTests
         string Of(string field) => Child(view.gameObject, "Test_Global_AchievementView." + field).activeSelf ? field : "";
         Image completion = Child(view.gameObject, "Test_Global_AchievementView.completionImg").GetComponent<Image>();
 
-        Assert.Equal("Title", T("Test_Global_AchievementView.achievementTitle").text);
+        Assert.Equal("Title", GetText("Test_Global_AchievementView.achievementTitle").text);
         Assert.Equal(mark, Of("tick") + Of("cross"));
         Assert.Equal(bar, completion.gameObject.activeSelf ? "completion:" + completion.fillAmount.ToString(CultureInfo.InvariantCulture) : "");
         Assert.Equal(descriptionObj, Of("descriptionObj"));
-        if (text != "") Assert.Equal(text, T("Test_Global_AchievementView.description").text);
+        if (text != "") Assert.Equal(text, GetText("Test_Global_AchievementView.description").text);
     }
 
     // A drag's last frame can overshoot (elastic); the test mirrors that and clamps it

@@ -35,12 +35,12 @@ namespace UnityEngine
             return c;
         }
 
-        static MethodInfo Find(Type type, string name, int args)
+        static MethodInfo Find(Type type, string name, int parameterCount)
         {
             if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
             for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args);
+                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == parameterCount);
             return methods[(type, name)] = m;
         }
 

@@ -124,28 +124,28 @@ namespace UnityEngine
         }
 
         static Store store;
-        static string File => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+        static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 
-        static Store S
+        static Store Prefs
         {
             get
             {
                 if (store == null)
-                    store = System.IO.File.Exists(File) ? JsonConvert.DeserializeObject<Store>(System.IO.File.ReadAllText(File)) : new Store();
+                    store = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) : new Store();
                 return store;
             }
         }
 
-        public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static void SetInt(string key, int value) { DeleteKey(key); S.ints[key] = value; }
-        public static void SetString(string key, string value) { DeleteKey(key); S.strings[key] = value; }
-        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.strings.ContainsKey(key);
+        public static int GetInt(string key, int defaultValue = 0) => Prefs.ints.TryGetValue(key, out int v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Prefs.strings.TryGetValue(key, out string v) ? v : defaultValue;
+        public static void SetInt(string key, int value) { DeleteKey(key); Prefs.ints[key] = value; }
+        public static void SetString(string key, string value) { DeleteKey(key); Prefs.strings[key] = value; }
+        public static bool HasKey(string key) => Prefs.ints.ContainsKey(key) || Prefs.strings.ContainsKey(key);
 
         public static void DeleteKey(string key)
         {
-            S.ints.Remove(key);
-            S.strings.Remove(key);
+            Prefs.ints.Remove(key);
+            Prefs.strings.Remove(key);
         }
 
         public static void DeleteAll() => store = new Store();
@@ -153,7 +153,7 @@ namespace UnityEngine
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(S, Formatting.Indented));
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs, Formatting.Indented));
         }
     }
 
